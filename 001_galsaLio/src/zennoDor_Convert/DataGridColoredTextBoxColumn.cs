@@ -1,0 +1,45 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace LorvaVex
+{
+    public class DataGridColoredTextBoxColumn : DataGridTextBoxColumn
+    {
+        private delegateGetColorRowCol _getColorRowCol;
+        private int _column;
+        private String cellText;
+
+        public DataGridColoredTextBoxColumn(delegateGetColorRowCol getcolorRowCol, int column) : base()
+        {
+            _getColorRowCol = getcolorRowCol;
+            _column = column;
+            cellText = cellText;
+        }
+
+     
+       protected override void Paint(Graphics g,
+           Rectangle bounds,
+           System.Windows.Forms.CurrencyManager source,
+            int rowNum, Brush backBrush,
+            Brush foreBrush, bool alignToRight)
+        {
+            try
+            {
+             
+                backBrush = new SolidBrush(_getColorRowCol(rowNum, _column));
+                foreBrush = new SolidBrush(Color.Black);
+                
+            }
+            catch (Exception ex)
+            {
+                // don't worry about it
+            } 
+            finally {
+                base.Paint(g, bounds, source, rowNum, backBrush,   foreBrush, alignToRight);
+            }//finally
+
+
+        }//Paint
+    }
+}
