@@ -354,6 +354,8 @@ namespace CalvaVan {
             ResetLabelSize();           
             lbl.Location=new Point(0,0);
             lbl.TextAlign=ContentAlignment.MiddleCenter;
+            lbl.MouseDown += new MouseEventHandler(ScrollLabel_MouseDown);
+            lbl.MouseUp += new MouseEventHandler(ScrollLabel_MouseUp);
             ResetLabelText();
             this.Controls.Add(lbl);
             lbl.SendToBack();

@@ -63,7 +63,7 @@ namespace PocketUpdater
 					break;
 				case "calc": strDbFile = @"Program Files\ZENNODOR\ZENNODORCalc\calc.sdf";
 					break;
-				case "measures": strDbFile = @"Program Files\ZENNODOR\GalsaLio\measures.sdf";
+				case "measures": strDbFile = @"\Program Files\ZENNODOR\GalsaLio\measures.sdf";
 					break;
 			}
 	
@@ -80,7 +80,7 @@ namespace PocketUpdater
 					break;
 				case "calc": strDbFile = @"Program Files\ZENNODOR\ZENNODORCalc\calcBACKUP.sdf";
 					break;
-				case "measures": strDbFile = @"Program Files\ZENNODOR\GalsaLio\measuresBACKUP.sdf";
+				case "measures": strDbFile = @"\Program Files\ZENNODOR\GalsaLio\measuresBACKUP.sdf";
 					break;
 			}
 
