@@ -4,6 +4,8 @@ set -eo pipefail
 cd "$(dirname "$0")/.."
 dotnet build ZENNODOR.sln -nologo -v q
 export MONO_IOMAP=all
+# every run starts on a fresh registry, as a new machine does
+export MONO_REGISTRY_PATH=$(mktemp -d)
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 status=0
 for tests in tests/*/bin/Debug/net48/*.Tests.dll; do

@@ -21,6 +21,7 @@ namespace ZENNODOR.Tests
 		public readonly List<string> Texts = new List<string>();
 		readonly Timer timer = new Timer();
 		readonly DialogResult answer;
+		bool disposed;
 
 		public MessageBoxes() : this(DialogResult.OK)
 		{
@@ -36,6 +37,12 @@ namespace ZENNODOR.Tests
 
 		void Tick(object sender, EventArgs e)
 		{
+			// Mono stops a timer only on the thread that started it
+			if (disposed)
+			{
+				timer.Stop();
+				return;
+			}
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
 			{
 				if (form.GetType().DeclaringType != typeof(MessageBox) || !form.Visible)
@@ -52,6 +59,7 @@ namespace ZENNODOR.Tests
 
 		public void Dispose()
 		{
+			disposed = true;
 			timer.Stop();
 			timer.Dispose();
 		}

@@ -16,7 +16,7 @@ namespace galsaLio
 
 		#region Variables and Consts
 		public static int RoundDigits = 2;
-		public static string localPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+		public static string localPath = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 		public static System.Globalization.NumberFormatInfo devNFI = System.Globalization.NumberFormatInfo.CurrentInfo;		
 		private static CultureInfo ci = new CultureInfo("en-US");
 		public static NumberFormatInfo NFI = ci.NumberFormat;

@@ -77,6 +77,7 @@ namespace galsaLio
 			LabelBox = new System.Windows.Forms.Label();         // инициализировали label
             LabelBox.Text = Code;                                // установили текст
 			LabelBox.BackColor = Color.Silver;                   // цвет фона
+			TextBox.ForeColor = LabelBox.ForeColor = Color.Black; // the desktop hands the panel's ForeColor down, the device does not
 			TextBox.Size = new Size(gTextWidth, gHeight);        // размер поля textBox
 			TextBox.Location = new Point(0, 0);                  // расположение относительно one panel								 
 			LabelBox.Size = new Size(gLabelWidth + 5, gHeight);  // размер поля label
