@@ -556,7 +556,7 @@ namespace galsaLio
 				checkCustomCategory = false;
 				if (this.comboBox1.SelectedIndex != -1)
 				{
-					comboSelectedItem = this.comboBox1.SelectedItem.ToString();
+					comboSelectedItem = this.comboBox1.Text;
 
 					DataRowView drv = (DataRowView)this.comboBox1.SelectedItem;
 					int id = (int)drv["ID"];
@@ -605,6 +605,7 @@ namespace galsaLio
 									for (int k = 0; k < offset; k++)
 										PanelMeasures.Controls.RemoveAt(PanelMeasures.Controls.Count - 1);
 								}
+								PanelMeasures.Controls.Clear();
 
 								#region Add TextBoxes
 								for (int k = 0; k < totalCount; k++)

@@ -14,6 +14,9 @@ namespace ZENNODOR.Tests
 
 		public PocketConverterTests()
 		{
+			// a new install: no custom categories, every unit shown
+			new Loader().deleteCategoryFile();
+			new Loader().deleteConfigFile();
 			// as in a new process: the first category fills the panel on load
 			MainForm.IsComboBoxChecked = true;
 			form.Show();
@@ -46,10 +49,15 @@ namespace ZENNODOR.Tests
 			get { return Ui.Field<CustomKBD>(form, "myKBD"); }
 		}
 
+		static void Choose(ComboBox combo, string category)
+		{
+			Ui.Focus(combo);
+			combo.SelectedIndex = Enumerable.Range(0, combo.Items.Count).First(i => ((DataRowView)combo.Items[i])["Name"].ToString() == category);
+		}
+
 		void Choose(string category)
 		{
-			Ui.Focus(Combo);
-			Combo.SelectedIndex = Enumerable.Range(0, Combo.Items.Count).First(i => ((DataRowView)Combo.Items[i])["Name"].ToString() == category);
+			Choose(Combo, category);
 		}
 
 		void Type(string code, string digits)
@@ -62,6 +70,17 @@ namespace ZENNODOR.Tests
 		string[] Values()
 		{
 			return Units.Select(unit => unit.Code + "=" + Ui.Field<TextBox>(unit, "TextBox").Text).ToArray();
+		}
+
+		T Open<T>(string menu) where T : Form
+		{
+			Ui.Field<MenuItem>(form, menu).PerformClick();
+			return Ui.OpenForm<T>();
+		}
+
+		static void Select(ListControl list, string item)
+		{
+			list.SelectedIndex = Enumerable.Range(0, ((ListBox)list).Items.Count).First(i => ((ListBox)list).Items[i].ToString() == item);
 		}
 
 		void SetAccuracy(int decimals)
@@ -174,6 +193,33 @@ namespace ZENNODOR.Tests
 			Ui.Field<MenuItem>(form, "menuExit").PerformClick();
 
 			Assert.True(form.IsDisposed);
+		}
+	
+		[Fact]
+		public void MeasuresViewChoosesTheUnitsACategoryShows()
+		{
+			Choose("Length");
+			CategoryView view = Open<CategoryView>("menuCategoryView");
+			Choose(Ui.Field<ComboBox>(view, "comboBox1"), "Length");
+			Assert.Equal(8, Ui.Field<ListBox>(view, "listBox1").Items.Count);
+			foreach (string code in new[] { "km", "mi" })
+			{
+				Select(Ui.Field<ListBox>(view, "listBox1"), code);
+				Ui.Click(Ui.Field<Button>(view, "btnAdd"));
+			}
+			Ui.Click(Ui.Field<Button>(view, "btnOK"));
+
+			Assert.Equal(new[] { "mi", "km" }, Units.Select(unit => unit.Code));
+			Type("km", "1");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal(new[] { "mi=0.62", "km=1.00" }, Values());
+
+			view = Open<CategoryView>("menuCategoryView");
+			using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes))
+				Ui.Click(Ui.Field<Button>(view, "btnDefault"));
+			Assert.Equal(5, Units.Length);
+			Choose("Length");
+			Assert.Equal(8, Units.Length);
 		}
 	}
 }

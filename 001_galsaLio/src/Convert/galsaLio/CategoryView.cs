@@ -244,7 +244,7 @@ namespace galsaLio
 					cnt++;
 					if (MainForm.comboSelectedItem!=null)
 					{
-						comboBox1.SelectedItem=MainForm.comboSelectedItem;						
+						comboBox1.Text=MainForm.comboSelectedItem;						
 						DataRowView row = (DataRowView)comboBox1.SelectedItem;
 						int id = (int)row["ID"];
 						ComboSelectedIndex = id;
@@ -257,7 +257,7 @@ namespace galsaLio
 						ComboSelectedIndex = id;
 						FillListBoxes(id);
 					}
-					comboBox1.SelectedItem=MainForm.comboSelectedItem;
+					comboBox1.Text=MainForm.comboSelectedItem;
 				}
 			}
 			listBox1.Focus();
