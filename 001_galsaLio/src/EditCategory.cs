@@ -552,6 +552,7 @@ namespace galsaLio
 			evvoRix.Messages.msgFactor = Config.GetExternalValue("msgFactor","System", Config.currentLanguage);
 			evvoRix.Messages.msgExist = Config.GetExternalValue("msgExist","System", Config.currentLanguage);
 			evvoRix.Messages.msgExistsMeasure = Config.GetExternalValue("msgMeasureExist", "System", Config.currentLanguage);
+			evvoRix.Messages.msgMeasures = Config.GetExternalValue("msgMeasures", "System", Config.currentLanguage);
 			menuLang.Text = Config.GetExternalValue("menuLang","System",Config.currentLanguage);
 			menuAbout.Text = Config.GetExternalValue("menuAbout","System",Config.currentLanguage);
 			menuFile.Text = Config.GetExternalValue("menuFile","System",Config.currentLanguage);

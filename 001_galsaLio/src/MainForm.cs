@@ -303,7 +303,7 @@ namespace galsaLio
 			this.checkBox1.Location = new System.Drawing.Point(8, 24);
 			this.checkBox1.Size = new System.Drawing.Size(120, 20);
 			this.checkBox1.Text = "Custom Categories";
-			this.checkBox1.CheckStateChanged += new System.EventHandler(this.checkBox1_CheckStateChanged);
+			this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckStateChanged);
 			// 
 			// panelAccuracy
 			// 
@@ -428,6 +428,7 @@ namespace galsaLio
 			}
 
 			this.comboBox1.DisplayMember = "Name";
+			this.comboBox1.SelectedIndex = 0; // Mono leaves no item selected when the rows are read anew
 
 			arrTableDetails.Clear();
 			myLoad.readFile(arrTableDetails);

@@ -18,20 +18,21 @@ namespace ZENNODOR.Tests
 			return (T)type.GetField(name, Any).GetValue(owner is Type ? null : owner);
 		}
 
-		static void Raise(Control control, string method, EventArgs e)
+		/// <summary>Raises one of the control's events through its On... method, e.g. OnLostFocus.</summary>
+		public static void Raise(Control control, string method)
 		{
-			typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { e });
+			typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
 		/// <summary>The user taps the control: it gets the focus.</summary>
 		public static void Focus(Control control)
 		{
-			Raise(control, "OnGotFocus", EventArgs.Empty);
+			Raise(control, "OnGotFocus");
 		}
 
 		public static void Click(Control control)
 		{
-			Raise(control, "OnClick", EventArgs.Empty);
+			Raise(control, "OnClick");
 		}
 
 		public static T OpenForm<T>() where T : Form

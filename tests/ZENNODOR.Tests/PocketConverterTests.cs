@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,22 +14,34 @@ namespace ZENNODOR.Tests
 	public class PocketConverterTests : IDisposable
 	{
 		readonly MainForm form = new MainForm();
+		readonly List<Exception> errors = new List<Exception>();
 
 		public PocketConverterTests()
 		{
+			Application.ThreadException += OnError;
 			// a new install: no custom categories, every unit shown
 			new Loader().deleteCategoryFile();
 			new Loader().deleteConfigFile();
 			// as in a new process: the first category fills the panel on load
 			MainForm.IsComboBoxChecked = true;
+			MainForm.checkBox = MainForm.CheckBoxChecked = MainForm.checkCustomCategory = false;
+			MainForm.selectedItem = "";
 			form.Show();
+		}
+
+		// an event handler's exception, which the message loop would only report
+		void OnError(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			errors.Add(e.Exception);
 		}
 
 		public void Dispose()
 		{
+			Application.ThreadException -= OnError;
 			form.Dispose();
 			// what the closed forms left in the queue must not end the next test's modal loop
 			Application.DoEvents();
+			Assert.Empty(errors);
 		}
 
 		internal static Microsoft.Win32.RegistryKey TrialKey(bool writable)
@@ -81,6 +96,32 @@ namespace ZENNODOR.Tests
 		static void Select(ListControl list, string item)
 		{
 			list.SelectedIndex = Enumerable.Range(0, ((ListBox)list).Items.Count).First(i => ((ListBox)list).Items[i].ToString() == item);
+		}
+
+		/// <summary>Options > Add: a custom category with its units and factors, one Add a unit.</summary>
+		AddCategory AddUnits(string name, params string[] unitsAndFactors)
+		{
+			AddCategory add = Open<AddCategory>("menuAdd");
+			Ui.Field<TextBox>(add, "txtName").Text = name;
+			for (int i = 0; i < unitsAndFactors.Length; i += 2)
+			{
+				Ui.Field<TextBox>(add, "txtDetail").Text = unitsAndFactors[i];
+				Ui.Field<TextBox>(add, "txtFactor").Text = unitsAndFactors[i + 1];
+				Ui.Click(Ui.Field<Button>(add, "button1"));
+			}
+			return add;
+		}
+
+		void AddCustom(string name, params string[] unitsAndFactors)
+		{
+			Ui.Click(Ui.Field<Button>(AddUnits(name, unitsAndFactors), "btnOK"));
+		}
+
+		static string[] CustomFile()
+		{
+			ArrayList custom = new ArrayList();
+			new Loader().readCustomFile(custom);
+			return custom.Cast<CustomCategory>().Select(unit => unit.Name + ":" + unit.Detail + "=" + unit.Factor).ToArray();
 		}
 
 		void SetAccuracy(int decimals)
@@ -188,14 +229,6 @@ namespace ZENNODOR.Tests
 		}
 
 		[Fact]
-		public void ExitCloses()
-		{
-			Ui.Field<MenuItem>(form, "menuExit").PerformClick();
-
-			Assert.True(form.IsDisposed);
-		}
-	
-		[Fact]
 		public void MeasuresViewChoosesTheUnitsACategoryShows()
 		{
 			Choose("Length");
@@ -220,6 +253,115 @@ namespace ZENNODOR.Tests
 			Assert.Equal(5, Units.Length);
 			Choose("Length");
 			Assert.Equal(8, Units.Length);
+		}
+	
+		[Fact]
+		public void AddSavesACustomCategoryAndRefusesWrongInput()
+		{
+			AddCategory add = Open<AddCategory>("menuAdd");
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Ui.Click(Ui.Field<Button>(add, "button1"));
+				AddUnits("Length", "a", "1").Dispose();
+				AddUnits("Money", "EUR", "one").Dispose();
+				Ui.Click(Ui.Field<Button>(add = AddUnits("Money", "EUR", "1"), "btnOK"));
+				Assert.Equal(new[] { "Please fill in the measure unit and its coefficient.", "A category with this name already exists.",
+					"The coefficient must be a number.", "A category needs at least two measure units." }, boxes.Texts);
+			}
+			Assert.Empty(CustomFile());
+
+			Ui.Field<TextBox>(add, "txtDetail").Text = "USD";
+			Ui.Field<TextBox>(add, "txtFactor").Text = "0.9";
+			Ui.Click(Ui.Field<Button>(add, "button1"));
+			Ui.Click(Ui.Field<Button>(add, "btnOK"));
+
+			Assert.Equal(new[] { "Money:USD=0.9", "Money:EUR=1" }, CustomFile());
+			Assert.Equal(new[] { "USD", "EUR" }, Units.Select(unit => unit.Code));
+		}
+
+		[Fact]
+		public void TheCustomCategoriesCheckBoxListsThemAndCalcConvertsInOne()
+		{
+			AddCustom("Money", "EUR", "1", "USD", "0.9");
+			AddCustom("Beer", "Pint", "1", "Litre", "0.568");
+			CheckBox custom = Ui.Field<CheckBox>(form, "checkBox1");
+			custom.Checked = true;
+
+			Assert.Equal(new[] { "Beer", "Money" }, Combo.Items.Cast<DataRowView>().Select(row => (string)row["Name"]));
+			Choose("Money");
+			Type("EUR", "10");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal(new[] { "USD=9.00", "EUR=10.00" }, Values());
+		}
+
+		[Fact]
+		public void EditChangesACustomCategory()
+		{
+			AddCustom("Money", "EUR", "1", "USD", "0.9");
+			EditCategory edit = Open<EditCategory>("menuEdit");
+			TreeView tree = Ui.Field<TreeView>(edit, "treeView");
+			tree.SelectedNode = tree.Nodes[0].Nodes[0];
+			TextBox factor = Ui.Field<TextBox>(edit, "txtFactor");
+			Ui.Focus(factor);
+			factor.Text = "0.8";
+			Ui.Raise(factor, "OnLostFocus");
+			Ui.Click(Ui.Field<Button>(edit, "btnSave"));
+			Ui.Click(Ui.Field<Button>(edit, "btnOK"));
+
+			Assert.Equal(new[] { "Money:USD=0.8", "Money:EUR=1" }, CustomFile());
+		}
+
+		[Fact]
+		public void DeleteRemovesACustomCategoryAndBothSayWhenThereIsNone()
+		{
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Ui.Field<MenuItem>(form, "menuEdit").PerformClick();
+				Ui.Field<MenuItem>(form, "menuDelete").PerformClick();
+				Assert.Equal(new[] { "There are no custom categories.", "There are no custom categories." }, boxes.Texts);
+			}
+			AddCustom("Money", "EUR", "1", "USD", "0.9");
+			AddCustom("Beer", "Pint", "1", "Litre", "0.568");
+
+			DeleteCategory delete = Open<DeleteCategory>("menuDelete");
+			TreeView tree = Ui.Field<TreeView>(delete, "treeView");
+			tree.SelectedNode = tree.Nodes[0];
+			Ui.Click(Ui.Field<Button>(delete, "btnDelCategory"));
+			Ui.Click(Ui.Field<Button>(delete, "btnOK"));
+
+			Assert.Equal(new[] { "Beer:Litre=0.568", "Beer:Pint=1" }, CustomFile());
+		}
+
+		[Fact]
+		public void LanguagesSwitchTheTextsOfTheFormsThatReadThem()
+		{
+			Ui.Field<MenuItem>(form, "lngGerman").PerformClick();
+			try
+			{
+				Assert.Equal("Datei", Ui.Field<MenuItem>(form, "menuFile").Text);
+				Assert.Equal("Maßeinheiten", Ui.Field<Label>(form, "lblMeasures").Text);
+				using (AddCategory add = Open<AddCategory>("menuAdd"))
+					Assert.Equal("Kategoriename", Ui.Field<Label>(add, "lblCategoryName").Text);
+			}
+			finally
+			{
+				Ui.Field<MenuItem>(form, "lngEnglish").PerformClick();
+			}
+			Assert.Equal("File", Ui.Field<MenuItem>(form, "menuFile").Text);
+		}
+
+		[Fact]
+		public void HelpAndAboutExtractTheirPagesAndExitRemovesThemAndCloses()
+		{
+			string help = Path.Combine(Config.localPath, "Languages", "HelpEnglish");
+			Ui.Field<MenuItem>(form, "menuHelp").PerformClick();
+			Ui.Field<MenuItem>(form, "menuAbout").PerformClick();
+
+			Assert.Contains("zennoDor Convert", File.ReadAllText(Path.Combine(help, "introduction.htm")));
+			Assert.True(File.Exists(Path.Combine(help, "convert_help.htm")));
+			Ui.Field<MenuItem>(form, "menuExit").PerformClick();
+			Assert.False(Directory.Exists(help));
+			Assert.True(form.IsDisposed);
 		}
 	}
 }

@@ -76,5 +76,18 @@ namespace ZENNODOR.Tests
 			Assert.Equal(9, loader.CountTableCategories);
 			Assert.Equal(1609.344, loader.LoadTableDetailsByID(4).Select("Code = 'mi'")[0]["Factor"]);
 		}
+	
+		[Fact]
+		public void CalcCustomRowConvertsFromAnyUnitOfTheChosenCategory()
+		{
+			CustomCategory[] units = {
+				new CustomCategory { Name = "Beer", CountDetails = 1, Detail = "Pint", Factor = 1 },
+				new CustomCategory { Name = "Money", CountDetails = 2, Detail = "USD", Factor = 0.9 },
+				new CustomCategory { Name = "Money", CountDetails = 2, Detail = "EUR", Factor = 1 } };
+			MainForm.ComboItem = "Money";
+
+			Assert.Equal(new object[] { 9.0, 10.0 }, new Calculator().CalcCustomRow("9", 0.9, new ArrayList(units)).ToArray());
+			Assert.Equal(new object[] { 0.3, 0.33 }, new Calculator().CalcCustomRow("1", 3, new ArrayList(units)).ToArray());
+		}
 	}
 }

@@ -610,6 +610,7 @@ namespace galsaLio
 			evvoRix.Messages.msgFill = Config.GetExternalValue("msgFill","System",Config.currentLanguage);
 			evvoRix.Messages.msgInfo = Config.GetExternalValue("msgInfo","System",Config.currentLanguage);
 			evvoRix.Messages.msgNumber = Config.GetExternalValue("msgNumber","System",Config.currentLanguage);
+			evvoRix.Messages.msgMeasures = Config.GetExternalValue("msgMeasures","System",Config.currentLanguage);
 
 			this.lblCategoryName.Text = Config.GetExternalValue("lblCategoryName","System",Config.currentLanguage);
 			this.lblDetailName.Text = Config.GetExternalValue("lblDetailName","System",Config.currentLanguage);
