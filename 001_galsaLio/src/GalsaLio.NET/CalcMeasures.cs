@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using Calc;
-using Settings_dll;
 using Microsoft.Win32;
 using BelsaDex;
 
@@ -350,7 +349,7 @@ namespace VelteZa
             // 
             // imageButton1
             // 
-            this.imageButton1.Action = BelsaDex.ImageButton.ActionType.FixedWidthImageButton;
+            this.imageButton1.Action = BelsaDex.BtnAction.FixedWidthImageButton;
             this.imageButton1.AssemblyName = "ConvRes.dll";
             this.imageButton1.Image = ((System.Drawing.Image)(resources.GetObject("imageButton1.Image")));
             this.imageButton1.ImagePath = "ans.gif";
@@ -360,7 +359,7 @@ namespace VelteZa
             this.imageButton1.Size = new System.Drawing.Size(82, 16);
             this.imageButton1.TabIndex = 7;
             this.imageButton1.TabStop = false;
-            this.imageButton1.Type = BelsaDex.ImageButton.ButtonType.TrasparentPNG;
+            this.imageButton1.Type = BelsaDex.ButtonType.TrasparentPNG;
             this.imageButton1.CustomClick += new BelsaDex.ImageButtonEventHandler(this.imageButton1_CustomClick);
             // 
             // CalcMeasures
@@ -385,6 +384,7 @@ namespace VelteZa
             this.Name = "CalcMeasures";
             this.Text = "zennoDor Convert";
             this.Load += new System.EventHandler(this.CalcMeasures_Load);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.CalcMeasures_Closing);
             this.ResumeLayout(false);
 
         }
@@ -405,7 +405,7 @@ namespace VelteZa
         {
             RegistryKey rk = Microsoft.Win32.Registry.LocalMachine;
             string Path = rk.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
-            string newPath = Path.Replace(@"\iFDConvert.exe", "");
+            string newPath = Path.Replace(@"\galsaLio.exe", "");
 
             string OLEDB_Builder = ("Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1" +
                 ";Data Source=" + newPath.Replace("@", "") + @"\measures.mdb" + ";Jet OLEDB:Engine Type=5" +
@@ -478,7 +478,7 @@ namespace VelteZa
                 set.Dispose();
                 RefreshFields(iTopic_id);
             }
-            int iDetails = DBCE.GetCountFromTable("measures_details", "itopic = " + iTopic_id.ToString() + "AND iview = 1");
+            int iDetails = DBCE.GetCountFromTable("measures_details", "itopic = " + iTopic_id.ToString() + " AND iview = 1");
 
             if(iDetails >= 0)
             {
@@ -675,18 +675,16 @@ namespace VelteZa
 
                     if (nTopic_Id == 0)
                     {
-                        LoadDetails(1);
-                        nCurrentDetailNr = 1;
+                        cbTopics.SelectedValue = 1;
                     }
                     else
-                        cbTopics.SelectedIndex = (nTopic_Id - 1);
+                        cbTopics.SelectedValue = nTopic_Id;
 
                     spnbtn.SetValue(nDecPlaces);
                 }
                 else
                 {
-                    LoadDetails(1);
-                    nCurrentDetailNr = 1;
+                    cbTopics.SelectedValue = 1;
                     spnbtn.SetValue(nDecPlaces);
                 }
             }
@@ -699,7 +697,7 @@ namespace VelteZa
         private void CalcMeasures_Closing(object sender, CancelEventArgs e)
         {
             //save last topic and decimal places
-            DBCE.SaveCalcMeasuresStateOnExit(cbTopics.SelectedIndex, spnbtn.GetValue());
+            DBCE.SaveCalcMeasuresStateOnExit((int)cbTopics.SelectedValue, spnbtn.GetValue());
         }
 
         private void cbAddNulls_CheckStateChanged(object sender, EventArgs e)
@@ -877,7 +875,7 @@ namespace VelteZa
             string Path = rk.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
             string newpath = Path.Replace(@"\iFDConvert\galsaLio.exe", "");
             string LocationLanguagesPath = newpath + @"\Languages";
-            Calc.Languages lang = new Calc.Languages(LocationLanguagesPath);
+            Languages lang = new Languages(LocationLanguagesPath);
 
 			miFile.Text = lang.GetFromStringTable(prefix + "miFile");
 			miExit.Text = lang.GetFromStringTable(prefix + "menuItem1");
@@ -942,6 +940,7 @@ namespace VelteZa
                     nLoadedflag = true;
                     this.cbTopics.SelectedIndex = 0;
                 }
+                AutoRun();
 
                 ChangeLanguage();
                 try

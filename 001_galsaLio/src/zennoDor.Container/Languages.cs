@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Reflection;
 
-namespace NorneZo
+namespace VelteZa
 {
 
 	public class Languages
@@ -26,6 +26,7 @@ namespace NorneZo
 		}
 		public Languages(string LocationLangDLL)
 		{
+            LocationLangDLL += "\\";
             this.LocationLangDLL        = LocationLangDLL;
 			m_namespc    = GetLanguageName();
 
@@ -74,7 +75,7 @@ namespace NorneZo
 		{
 			string an  = GetLanguageName(LocationLangDLL);
 			string tbl = an;
-            Assembly asm = Assembly.LoadFrom(LocationLangDLL + an + ".dll");
+            Assembly asm = Assembly.LoadFrom(LocationLangDLL + "\\" + an + ".dll");
 			ResourceManager rm = new ResourceManager(an + "." + tbl, asm);
 			string str = rm.GetString(key);
 			if (str!=null)
@@ -82,14 +83,14 @@ namespace NorneZo
 			else
 				return "!";
 		}
-		private static string GetLanguageName(string LocationLangDLL)
+		public static string GetLanguageName(string LocationLangDLL)
 		{
 			string table       = "Language";
 			DataSet ds         = new DataSet();
 			
 			try
 			{
-                ds.ReadXml(LocationLangDLL + "language.xml");
+                ds.ReadXml(LocationLangDLL + "\\language.xml");
 				return ds.Tables[table].Rows[0].ItemArray[0].ToString();
 			}
 			catch(Exception ex)

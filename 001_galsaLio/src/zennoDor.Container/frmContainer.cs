@@ -216,10 +216,10 @@ namespace TelriLix
 
                                 string keyValue = rkey.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
 
-                                string strPathSelf     = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\","");
+                                string strPathSelf     = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath).Replace("file:\\","");
                                 
                                 if(!System.IO.File.Exists(strPathSelf + "\\OpenNETCF.Desktop.Communication.dll"))
-                                    System.IO.File.Copy(keyValue.Replace(@"\iFDConvert.exe", "") + "\\OpenNETCF.Desktop.Communication.dll",
+                                    System.IO.File.Copy(keyValue.Replace(@"\galsaLio.exe", "") + "\\OpenNETCF.Desktop.Communication.dll",
                                         strPathSelf + "\\OpenNETCF.Desktop.Communication.dll", true);
 
                                 System.Reflection.Assembly ass   = System.Reflection.Assembly.LoadFile(keyValue);
@@ -321,9 +321,9 @@ namespace TelriLix
 
                         string keyValue = rkey.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
 
-                        string strPathSelf = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\", "");
+                        string strPathSelf = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath).Replace("file:\\", "");
 
-                        System.IO.File.Copy(keyValue.Replace(@"\iFDConvert.exe", "") + "\\OpenNETCF.Desktop.Communication.dll",
+                        System.IO.File.Copy(keyValue.Replace(@"\galsaLio.exe", "") + "\\OpenNETCF.Desktop.Communication.dll",
                             strPathSelf + "\\OpenNETCF.Desktop.Communication.dll", true);
 
                         System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(keyValue);

@@ -149,7 +149,7 @@ namespace VelteZa
 			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
 			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
 			// zennoDor_App exe Path
-			string str3 = (str2.Replace("galsaLio\\galsaLio.exe", ""));
+			string str3 = (str2.Replace("iFDConvert\\galsaLio.exe", ""));
 			string path = (str3 + "\\Languages");
 
 			chbSave.Text = Languages.GetFromStringTable(path, "M-3-chbSave");

@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using System.Reflection;
 using System.Resources;
 using BelsaDex;
-using zennoDor_Convert;
 
 
 namespace VelteZa

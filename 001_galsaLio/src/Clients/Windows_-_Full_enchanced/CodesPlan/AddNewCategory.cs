@@ -108,7 +108,7 @@ namespace VelteZa
             ChangeLanguage();
 
             RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\TALRALIX\\GalsaLio").GetValue("Path", 1).ToString();
+            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
             String folderPath = tmpSS1.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@","");
 
@@ -133,7 +133,7 @@ namespace VelteZa
         {
             InitializeComponent();
             RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\TALRALIX\\GalsaLio").GetValue("Path", 1).ToString();
+            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
             String folderPath = tmpSS1.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@", "");
 
@@ -1312,8 +1312,8 @@ namespace VelteZa
         private void ChangeLanguage()
         {
             RegistryKey retrieveKey = Registry.LocalMachine;
-            string appPath = retrieveKey.OpenSubKey("SOFTWARE\\TALRALIX\\GalsaLio").GetValue("Path", 1).ToString();
-            string basePath = appPath.Replace("galsaLio\\galsaLio.exe", "");
+            string appPath = retrieveKey.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            string basePath = appPath.Replace("iFDConvert\\galsaLio.exe", "");
             string langPath = basePath + "\\Languages";
             string codeOfForm = "M-2-";
             Languages myLang = new Languages(langPath);

@@ -781,7 +781,7 @@ namespace LorvaVex
 		{
 			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine;
 			string thisLocation = key.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path",1).ToString();
-			string appLocation = thisLocation.Replace("\\galsaLio\\galsaLio.exe","");
+			string appLocation = thisLocation.Replace("\\iFDConvert\\galsaLio.exe","");
 			string LangDir = appLocation + "\\Languages";
 			string CmdIndex = "ConvSync-";
 			
