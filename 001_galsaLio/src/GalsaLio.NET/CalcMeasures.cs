@@ -345,7 +345,7 @@ namespace VelteZa
             this.cbAddNulls.Name = "cbAddNulls";
             this.cbAddNulls.Size = new System.Drawing.Size(16, 24);
             this.cbAddNulls.TabIndex = 6;
-            this.cbAddNulls.CheckStateChanged += new System.EventHandler(this.cbAddNulls_CheckStateChanged);
+            this.cbAddNulls.CheckedChanged += new System.EventHandler(this.cbAddNulls_CheckStateChanged);
             // 
             // imageButton1
             // 

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZENNODOR.Tests
+{
+	/// <summary>The desktop converter's jobs, run as users run it: from the zennoDor Bundle, on a fresh install.</summary>
+	public class DesktopTests : IDisposable
+	{
+		internal static readonly string Base = Path.Combine(Path.GetTempPath(), "zennodor-tests-" + Process.GetCurrentProcess().Id);
+		internal static readonly string Mdb = Path.Combine(Base, "iFDConvert", "measures.mdb");
+		readonly List<Exception> errors = new List<Exception>();
+		TelriLix.FrmContainer bundle;
+
+		public DesktopTests()
+		{
+			Install();
+			Application.ThreadException += OnError;
+			bundle = Start();
+		}
+
+		/// <summary>A fresh measures.mdb and language.xml, laid out and registered by the README's install step.</summary>
+		internal static void Install()
+		{
+			string root = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "run", "install.sh")))
+				root = Path.GetDirectoryName(root);
+			File.Delete(Mdb);
+			File.Delete(Path.Combine(Base, "Languages", "language.xml"));
+			ProcessStartInfo install = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "run", "install.sh") + "\" \"" + Base + "\"");
+			install.UseShellExecute = false;
+			Process process = Process.Start(install);
+			process.WaitForExit();
+			Assert.Equal(0, process.ExitCode);
+			// the program's shortcut starts it in its folder
+			Environment.CurrentDirectory = Path.Combine(Base, "iFDConvert");
+		}
+
+		static TelriLix.FrmContainer Start()
+		{
+			TelriLix.FrmContainer bundle = new TelriLix.FrmContainer();
+			bundle.Show();
+			return bundle;
+		}
+
+		void OnError(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			errors.Add(e.Exception);
+		}
+
+		public void Dispose()
+		{
+			Application.ThreadException -= OnError;
+			bundle.Dispose();
+			Application.DoEvents();
+			Assert.Empty(errors);
+		}
+
+		Form Converter
+		{
+			get { return bundle.MdiChildren[0]; }
+		}
+
+		Control[] Details
+		{
+			get { return Ui.Field<Control[]>(Converter, "arrDetails"); }
+		}
+
+		TextBox Box(string code)
+		{
+			return Ui.Field<TextBox>(Details.Single(detail => Ui.Field<string>(detail, "m_sCode") == code), "txtBox");
+		}
+
+		string[] Values()
+		{
+			return Details.Select(detail => Ui.Field<string>(detail, "m_sCode") + "=" + Ui.Field<TextBox>(detail, "txtBox").Text).ToArray();
+		}
+
+		void ChooseTopic(int topic)
+		{
+			Ui.Field<ComboBox>(Converter, "cbTopics").SelectedValue = topic;
+		}
+
+		/// <summary>The user clicks a measure's field and types the value on the keypad.</summary>
+		void Type(string code, string value)
+		{
+			Ui.Focus(Box(code));
+			foreach (char key in value)
+				Ui.Click(Ui.Field<Control>(Converter, "kbd").Controls.Cast<Button>().Single(button => button.Text == key.ToString()));
+		}
+
+		void Answer()
+		{
+			Ui.Click(Ui.Field<Control>(Converter, "imageButton1"));
+		}
+
+		void Menu(string item)
+		{
+			Ui.Field<MenuItem>(Converter, item).PerformClick();
+		}
+
+		void Toolbar(int index)
+		{
+			ToolBar toolBar = Ui.Field<ToolBar>(bundle, "toolBar1");
+			typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(toolBar.Buttons[index]) });
+		}
+
+		[Fact]
+		public void TheBundleOpensTheConverterAndItsToolbarOpensTheSuitesPrograms()
+		{
+			Assert.Equal(new[] { "CalcMeasures" }, bundle.MdiChildren.Select(child => child.Name));
+			Toolbar(2);
+			Assert.Equal(2, bundle.MdiChildren.Length);
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Toolbar(0);
+				Assert.Equal("This program is not installed.", boxes.All);
+			}
+		}
+
+		[Fact]
+		public void TheAnswerButtonConvertsByFactor()
+		{
+			Type("km", "1");
+			Answer();
+
+			Assert.Equal(new[] { "m=1'000.000", "km=1.000", "cm=100'000.000", "mm=1'000'000.000", "mi=0.621", "yd=1'093.613", "ft=3'280.840", "in=39'370.079" }, Values());
+		}
+
+		[Fact]
+		public void TemperatureConvertsThroughItsFormulas()
+		{
+			ChooseTopic(9);
+			Type("C", "100");
+			Answer();
+
+			Assert.Equal(new[] { "K=373.150", "C=100.000", "F=212.000", "R=671.670", "Re=80.000" }, Values());
+		}
+
+		[Fact]
+		public void AccuracyAndCommaAlignChangeTheDigits()
+		{
+			Ui.Click(Ui.Field<Control>(Ui.Field<Control>(Converter, "spnbtn"), "btnUp"));
+			Ui.Field<CheckBox>(Converter, "cbAddNulls").Checked = false;
+			Type("mi", "1");
+			Answer();
+
+			Assert.Equal(new[] { "m=1'609.344", "km=1.6093", "mi=1" }, Values().Where((value, i) => i < 2 || i == 4));
+		}
+
+		[Fact]
+		public void OnlyOneFilledMeasureConverts()
+		{
+			Type("km", "1");
+			Answer();
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Answer();
+				Assert.Equal("Choose only one measure from which to convert.", boxes.All);
+			}
+		}
+
+		[Fact]
+		public void SettingsHideAMeasureAndSaveTheStateForTheNextStart()
+		{
+			using (new Dialogs("Settings", settings =>
+			{
+				ListView measures = (ListView)settings.Controls.Cast<Control>().Single(control => control is ListView);
+				measures.Items.Cast<ListViewItem>().Single(item => item.SubItems[1].Text == "mi").Checked = false;
+				settings.Controls.OfType<CheckBox>().Single().Checked = true;
+				settings.Close();
+			}))
+				Menu("miSettings");
+			Assert.DoesNotContain("mi", Values().Select(value => value.Split('=')[0]));
+
+			ChooseTopic(9);
+			Ui.Click(Ui.Field<Control>(Ui.Field<Control>(Converter, "spnbtn"), "btnDown"));
+			Menu("miExit");
+			bundle.Dispose();
+
+			bundle = Start();
+			Assert.Equal(9, Ui.Field<ComboBox>(Converter, "cbTopics").SelectedValue);
+			Assert.Equal(2, Ui.Field<Control>(Converter, "spnbtn").GetType().GetMethod("GetValue").Invoke(Ui.Field<Control>(Converter, "spnbtn"), null));
+		}
+
+		[Fact]
+		public void RegisterRefusesAWrongKeyAndTheTrialStartsOnTheFirstLoad()
+		{
+			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			Assert.Equal("TRIAL", key.GetValue("KEY"));
+			Assert.Equal(DateTime.Now.Day, key.GetValue("Install Day"));
+
+			using (MessageBoxes boxes = new MessageBoxes())
+			using (new Dialogs("register", register =>
+			{
+				Ui.Field<RadioButton>(register, "rbSProg").Checked = true;
+				Ui.Field<TextBox>(register, "txtKey").Text = "1234";
+				Ui.Field<TextBox>(register, "txtKey1").Text = "5678";
+				Ui.Field<TextBox>(register, "txtKey2").Text = "9012";
+				Ui.Field<Button>(register, "butOK").PerformClick();
+				Assert.True(register.Visible);
+				register.Close();
+			}))
+			{
+				Menu("miRegister");
+				Assert.Equal("The key is not valid.", boxes.All);
+			}
+			Assert.Equal("TRIAL", key.GetValue("KEY"));
+		}
+
+		[Fact]
+		public void EditCopiesAndPastesTheFocusedMeasure()
+		{
+			Type("km", "12");
+			TextBox km = Box("km");
+			km.Focus();
+			km.SelectAll();
+			Menu("miCut");
+			Assert.Equal("", km.Text);
+			Menu("miPaste");
+			Assert.Equal("12", km.Text);
+		}
+
+		[Fact]
+		public void AboutOpensAndExitCloses()
+		{
+			using (Dialogs about = new Dialogs("About", dialog => dialog.Close()))
+			{
+				Menu("miAbout");
+				Assert.Equal(1, about.Shown);
+			}
+			Form converter = Converter;
+			Menu("miExit");
+			Assert.True(converter.IsDisposed);
+		}
+	}
+}
