@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Installs the desktop suite from the build output, as its installer would, into <base> (default $HOME/ZENNODOR):
 #   <base>/iFDConvert/  galsaLio.exe (GalsaLio.NET), measures.mdb, ConvRes.dll, PocketUpdater.exe, OpenNETCF.Desktop.Communication.dll
-#   <base>/Languages/   language.xml, lngEnglish.dll
+#   <base>/Languages/   language.xml, lngEnglish.dll, lngGerman.dll
 #   <base>/zennoDor/    zennoDor.exe (the Bundle)
 # and writes HKLM\SOFTWARE\IFDAPPS\GalsaLio and \ZENNODORBundle (Path) into Mono's registry.
 # The Pocket PC is this machine: the device database /Program Files/ZENNODOR/GalsaLio/measures.sdf and
@@ -13,7 +13,7 @@ out=bin/Debug/net48
 mkdir -p "$base/iFDConvert" "$base/Languages" "$base/zennoDor" "/Program Files/ZENNODOR/GalsaLio"
 cp "$src/001_galsaLio/src/GalsaLio.NET/$out/"{galsaLio.exe,OpenNETCF.Desktop.Communication.dll} \
 	"$src/001_galsaLio/src/ConvRes/$out/ConvRes.dll" "$src/003_Main/src/Main/$out/PocketUpdater.exe" "$base/iFDConvert/"
-cp "$src/001_galsaLio/src/Languages/lngEnglish/$out/lngEnglish.dll" "$base/Languages/"
+cp "$src/001_galsaLio/src/Languages/"lng*/$out/lng*.dll "$base/Languages/"
 [ -f "$base/Languages/language.xml" ] || cp "$src/001_galsaLio/src/Languages/language.xml" "$base/Languages/"
 cp "$src/001_galsaLio/src/zennoDor.Container/$out/zennoDor.exe" "$base/zennoDor/"
 [ -f "$base/iFDConvert/measures.mdb" ] || cat "$src/data/measures.sql" "$src/data/desktop.sql" | sqlite3 "$base/iFDConvert/measures.mdb"

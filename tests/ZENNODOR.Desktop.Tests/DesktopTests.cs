@@ -105,7 +105,12 @@ namespace ZENNODOR.Tests
 
 		void Toolbar(int index)
 		{
-			ToolBar toolBar = Ui.Field<ToolBar>(bundle, "toolBar1");
+			Toolbar(bundle, index);
+		}
+
+		internal static void Toolbar(Form form, int index)
+		{
+			ToolBar toolBar = Ui.Field<ToolBar>(form, "toolBar1");
 			typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 				.Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(toolBar.Buttons[index]) });
 		}
