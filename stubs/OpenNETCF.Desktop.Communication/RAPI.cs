@@ -32,8 +32,11 @@ namespace OpenNETCF.Desktop.Communication
 			connected = false;
 		}
 
-		static string DevicePath(string path)
+		// every call but Connect needs the link
+		string DevicePath(string path)
 		{
+			if (!connected)
+				throw new InvalidOperationException("The device is not connected.");
 			return Path.GetFullPath(path.Replace('\\', '/'));
 		}
 

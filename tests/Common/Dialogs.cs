@@ -38,9 +38,18 @@ namespace ZENNODOR.Tests
 			dialog.Tag = "handled";
 			Shown++;
 			timer.Stop();
-			action(dialog);
-			if (!disposed)
-				timer.Start();
+			try
+			{
+				action(dialog);
+			}
+			finally
+			{
+				// a failed action must not leave the dialog open for the tests after it
+				if (dialog.Visible)
+					dialog.Close();
+				if (!disposed)
+					timer.Start();
+			}
 		}
 
 		public void Dispose()

@@ -450,7 +450,7 @@ namespace LorvaVex
 		{
 			try
 			{
-				if (m_connector.Connected)
+				if (!m_connector.Connected)
 					m_connector.Connect();
 				m_connector.CopyFileToDevice(Location+"\\"+"PocketUpdater.exe",dbDesc.PocketDest+"\\"+"PocketUpdater.exe");
 				m_connector.CopyFileToDevice(Location+"\\"+dbDesc.XMLFilePocketDB,dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB);
@@ -469,7 +469,7 @@ namespace LorvaVex
 		{
 			try
 			{
-				if (m_connector.Connected)
+				if (!m_connector.Connected)
 					m_connector.Connect();
 				dsHostDB = new DataSet ();
 				dsPocketDB = new DataSet ();
@@ -537,7 +537,7 @@ namespace LorvaVex
 		{
 			try
 			{
-				if (m_connector.Connected)
+				if (!m_connector.Connected)
 					m_connector.Connect();
 				
 				dsPocketDB = new DataSet ();

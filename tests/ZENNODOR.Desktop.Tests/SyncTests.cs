@@ -1,0 +1,170 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Drawing;
+using System.Windows.Forms;
+using Mono.Data.Sqlite;
+using Xunit;
+
+namespace ZENNODOR.Tests
+{
+	/// <summary>File > Synchronize DataBase between the host's measures.mdb and the Pocket PC's measures.sdf (the device is this machine).</summary>
+	public class SyncTests : IDisposable
+	{
+		const string Sdf = "/Program Files/ZENNODOR/GalsaLio/measures.sdf";
+		readonly TelriLix.FrmContainer bundle;
+
+		public SyncTests()
+		{
+			File.Delete(Sdf);
+			DesktopTests.Install();
+			bundle = new TelriLix.FrmContainer();
+			bundle.Show();
+		}
+
+		public void Dispose()
+		{
+			bundle.Dispose();
+			Application.DoEvents();
+			// the device's PocketUpdater waits on its own message box ("Database successfully synchronized.")
+			Process.Start("pkill", "-f PocketUpdater.exe").WaitForExit();
+		}
+
+		static object Scalar(string db, string sql)
+		{
+			using (SqliteConnection conn = new SqliteConnection("Data Source=" + db))
+			{
+				conn.Open();
+				return new SqliteCommand(sql, conn).ExecuteScalar();
+			}
+		}
+
+		static string Factor(string db, string code)
+		{
+			return Convert.ToString(Scalar(db, "SELECT ffactor FROM measures_details WHERE cmeasure_code = '" + code + "'"), System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The device runs PocketUpdater on its own: wait until its database shows the value.</summary>
+		static string DeviceFactor(string code, string expected)
+		{
+			for (int i = 0; i < 100 && Factor(Sdf, code) != expected; i++)
+				Thread.Sleep(200);
+			return Factor(Sdf, code);
+		}
+
+		string[] Synchronize(string way, Action<Form> compared)
+		{
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				using (new Dialogs("SyncForm", sync =>
+				{
+					Ui.Field<RadioButton>(sync, way).Checked = true;
+					Ui.Field<Button>(sync, "butSync").PerformClick();
+					compared(sync);
+					sync.Close();
+				}))
+					Ui.Field<MenuItem>(bundle.MdiChildren[0], "miBackup").PerformClick();
+				return boxes.Texts.ToArray();
+			}
+		}
+
+		[Fact]
+		public void HostToPocketOverwritesTheDeviceDatabase()
+		{
+			Scalar(DesktopTests.Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
+
+			string[] messages = Synchronize("rbDesk_Pocket", sync => { });
+
+			Assert.Equal(new[] { "Database on Pocket PC is now synchronizing. Follow the steps on your Pocket PC screen." }, messages);
+			Assert.Equal("1609.35", DeviceFactor("mi", "1609.35"));
+		}
+
+		[Fact]
+		public void PocketToHostOverwritesTheHostDatabase()
+		{
+			Scalar(Sdf, "UPDATE measures_details SET ffactor = 1609.0 WHERE cmeasure_code = 'mi'");
+
+			string[] messages = Synchronize("rbPocket_desk", sync => { });
+
+			Assert.Equal(new[] { "Host database is successfully synchronized." }, messages);
+			Assert.Equal("1609", Factor(DesktopTests.Mdb, "mi"));
+			Assert.Equal(47L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM measures_details"));
+		}
+
+		[Fact]
+		public void CompareShowsTheDifferencesAndOverwriteMakesBothSidesAgree()
+		{
+			Scalar(DesktopTests.Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
+			Scalar(Sdf, "UPDATE measures_details SET ffactor = 1609.0 WHERE cmeasure_code IN ('mi', 'yd')");
+			int differences = 0;
+			Color[] colours = null;
+			string[] targets = null;
+
+			string[] messages = Synchronize("rbCompare", sync =>
+			{
+				DataGrid grid = Ui.Field<DataGrid>(sync, "dataGrid1");
+				DataTable rows = (DataTable)grid.DataSource;
+				differences = rows.Rows.Count;
+				colours = new[] { 0, 4 }.Select(column => (Color)sync.GetType().GetMethod("MyGetColorRowCol").Invoke(sync, new object[] { 0, column })).ToArray();
+				// the user picks each row's TARGET in the grid's combo box
+				ComboBox target = Ui.Field<ComboBox>(grid.TableStyles[0].GridColumnStyles["TARGET"], "ColumnComboBox");
+				foreach (string[] choice in new[] { new[] { "mi", "To Host PC" }, new[] { "yd", "To Pocket PC" } })
+				{
+					grid.CurrentCell = new DataGridCell(rows.Rows.IndexOf(rows.Select("cmeasure_code = '" + choice[0] + "'")[0]), rows.Columns.IndexOf("TARGET"));
+					target.SelectedItem = choice[1];
+				}
+				grid.CurrentCell = new DataGridCell(0, 0);
+				targets = rows.Rows.Cast<DataRow>().Select(row => row["cmeasure_code"] + ":" + row["TARGET"]).ToArray();
+				Ui.Field<Button>(sync, "butOverwrite").PerformClick();
+			});
+
+			Assert.Equal(2, differences);
+			Assert.Equal(new[] { "mi:To Host PC", "yd:To Pocket PC" }, targets.OrderBy(target => target));
+			Assert.Equal(new[] { Color.LightYellow, Color.LightSkyBlue }, colours);
+			Assert.Contains("The databases are compared successfully. \r\nFollow the steps on your Pocket PC screen.", messages);
+			Assert.Equal("1609", Factor(DesktopTests.Mdb, "mi"));
+			Assert.Equal("0.9144", Factor(DesktopTests.Mdb, "yd"));
+			Assert.Equal("0.9144", DeviceFactor("yd", "0.9144"));
+			Assert.Equal("1609", Factor(Sdf, "mi"));
+			// closing the form empties the Pocket_ tables
+			Assert.Equal(0L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM Pocket_measures_details"));
+		}
+	
+		[Fact]
+		public void OverwriteDBRestoresItsBackupWhenATableCannotBeEmptied()
+		{
+			string location = Path.Combine(DesktopTests.Base, "iFDConvert");
+			DataSet xml = new DataSet();
+			xml.Tables.Add("measures_details").Columns.Add("cmeasure_code");
+			xml.Tables.Add("no_such_table").Columns.Add("cmeasure_code");
+			xml.Tables[0].Rows.Add("mi");
+			xml.Tables[1].Rows.Add("mi");
+			xml.WriteXml(Path.Combine(location, "XMLFilePocketDB.xml"));
+
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Assert.False(new LorvaVex.DBWrapper(0, location, "measures").overwriteDB());
+				Assert.Equal(new[] { "Error Deleting Table no_such_table", "Sync Operation can not be executed." }, boxes.Texts.Skip(1));
+			}
+			Assert.Equal(47L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM measures_details"));
+			Assert.False(File.Exists(Path.Combine(location, "measuresBACKUP.mdb")));
+		}
+
+		[Fact]
+		public void AnXmlWithoutItsClosingTagIsCorrupt()
+		{
+			string xml = Path.Combine(DesktopTests.Base, "iFDConvert", "XMLFilePocketDB.xml");
+			System.Reflection.MethodInfo isCorrupt = typeof(LorvaVex.SyncForm).GetMethod("isXMLFileCorrupt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			using (LorvaVex.SyncForm sync = new LorvaVex.SyncForm())
+			{
+				File.WriteAllText(xml, "<NewDataSet>\n  <measures_details>\n");
+				Assert.Equal(true, isCorrupt.Invoke(sync, new object[] { xml }));
+				File.WriteAllText(xml, "<NewDataSet>\n</NewDataSet>\n");
+				Assert.Equal(false, isCorrupt.Invoke(sync, new object[] { xml }));
+			}
+		}
+	}
+}
