@@ -27,6 +27,7 @@ namespace ZENNODOR.Tests
 
 		void Tick(object sender, EventArgs e)
 		{
+			// Mono stops a timer only on the thread that started it
 			if (disposed)
 			{
 				timer.Stop();
@@ -45,7 +46,7 @@ namespace ZENNODOR.Tests
 			finally
 			{
 				// a failed action must not leave the dialog open for the tests after it
-				if (dialog.Visible)
+				if (dialog.Visible && dialog.DialogResult == DialogResult.None)
 					dialog.Close();
 				if (!disposed)
 					timer.Start();

@@ -7,28 +7,8 @@ using Xunit;
 namespace ZENNODOR.Tests
 {
 	/// <summary>Modify > Add, Edit and Delete Category (AddNewCategory) and File > Languages, from the Bundle.</summary>
-	public class CategoryTests : IDisposable
+	public class CategoryTests : BundleTests
 	{
-		readonly TelriLix.FrmContainer bundle;
-
-		public CategoryTests()
-		{
-			DesktopTests.Install();
-			bundle = new TelriLix.FrmContainer();
-			bundle.Show();
-		}
-
-		public void Dispose()
-		{
-			bundle.Dispose();
-			Application.DoEvents();
-		}
-
-		Form Converter
-		{
-			get { return bundle.MdiChildren[0]; }
-		}
-
 		ComboBox Topics
 		{
 			get { return Ui.Field<ComboBox>(Converter, "cbTopics"); }
@@ -54,12 +34,12 @@ namespace ZENNODOR.Tests
 		/// <summary>Toolbar: new measure, then fill it in and save it.</summary>
 		static void NewMeasure(Form dialog, string name, string abbreviation, string coefficient)
 		{
-			DesktopTests.Toolbar(dialog, 0);
+			Toolbar(dialog, 0);
 			Ui.Field<TextBox>(dialog, "tbExistingParam").Text = name;
 			Ui.Field<TextBox>(dialog, "tbAbbreviation").Text = abbreviation;
 			if (coefficient != null)
 				Ui.Field<TextBox>(dialog, "tbCoef").Text = coefficient;
-			DesktopTests.Toolbar(dialog, 4);
+			Toolbar(dialog, 4);
 		}
 
 		static void SelectRow(Form dialog, string abbreviation)
@@ -71,7 +51,7 @@ namespace ZENNODOR.Tests
 
 		static object Scalar(string sql)
 		{
-			using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + DesktopTests.Mdb))
+			using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Mdb))
 			{
 				conn.Open();
 				return new Mono.Data.Sqlite.SqliteCommand(sql, conn).ExecuteScalar();
@@ -130,9 +110,9 @@ namespace ZENNODOR.Tests
 				SelectRow(dialog, "kB");
 				Ui.Field<TextBox>(dialog, "tbCoef").Text = "1000";
 				SelectRow(dialog, "B");
-				DesktopTests.Toolbar(dialog, 2);
+				Toolbar(dialog, 2);
 				SelectRow(dialog, "MB");
-				DesktopTests.Toolbar(dialog, 2);
+				Toolbar(dialog, 2);
 			});
 			Assert.Equal(new[] { "You can not delete the base value.", "Are you sure you want to delete 'Megabyte - MB' measure?" }, messages);
 			Assert.Equal(1000.0, Scalar("SELECT ffactor FROM measures_details WHERE cmeasure_code = 'kB'"));
@@ -141,7 +121,7 @@ namespace ZENNODOR.Tests
 			messages = Modify("miEditCategory", 1, dialog =>
 			{
 				SelectRow(dialog, "km");
-				DesktopTests.Toolbar(dialog, 2);
+				Toolbar(dialog, 2);
 			});
 			Assert.Equal(new[] { "You can not delete built-in values." }, messages);
 

@@ -14,8 +14,8 @@ namespace ZENNODOR.Tests
 
 		public DesktopRulesTests()
 		{
-			DesktopTests.Install();
-			db = new DBCal("Provider=\"Microsoft.Jet.OLEDB.4.0\";Data Source=\"" + DesktopTests.Mdb + "\";User ID=Admin");
+			BundleTests.Install();
+			db = new DBCal("Provider=\"Microsoft.Jet.OLEDB.4.0\";Data Source=\"" + BundleTests.Mdb + "\";User ID=Admin");
 		}
 
 		string[] Convert(int topic, string code, double value, int decimals, bool addNulls)

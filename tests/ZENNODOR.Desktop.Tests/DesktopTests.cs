@@ -8,28 +8,33 @@ using Xunit;
 
 namespace ZENNODOR.Tests
 {
-	/// <summary>The desktop converter's jobs, run as users run it: from the zennoDor Bundle, on a fresh install.</summary>
-	public class DesktopTests : IDisposable
+	/// <summary>
+	/// A test that runs the suite as users do: a fresh install (host and device databases), then the
+	/// zennoDor Bundle; an event handler's exception, which the message loop only reports, fails it.
+	/// </summary>
+	public abstract class BundleTests : IDisposable
 	{
 		internal static readonly string Base = Path.Combine(Path.GetTempPath(), "zennodor-tests-" + Process.GetCurrentProcess().Id);
 		internal static readonly string Mdb = Path.Combine(Base, "iFDConvert", "measures.mdb");
+		internal const string Sdf = "/Program Files/ZENNODOR/GalsaLio/measures.sdf";
 		readonly List<Exception> errors = new List<Exception>();
-		TelriLix.FrmContainer bundle;
+		protected TelriLix.FrmContainer bundle;
 
-		public DesktopTests()
+		protected BundleTests()
 		{
 			Install();
 			Application.ThreadException += OnError;
 			bundle = Start();
 		}
 
-		/// <summary>A fresh measures.mdb and language.xml, laid out and registered by the README's install step.</summary>
+		/// <summary>Fresh databases and language.xml, laid out and registered by the README's install step.</summary>
 		internal static void Install()
 		{
-			string root = AppDomain.CurrentDomain.BaseDirectory;
+			string root = Path.GetDirectoryName(typeof(BundleTests).Assembly.Location);
 			while (!File.Exists(Path.Combine(root, "run", "install.sh")))
 				root = Path.GetDirectoryName(root);
 			File.Delete(Mdb);
+			File.Delete(Sdf);
 			File.Delete(Path.Combine(Base, "Languages", "language.xml"));
 			ProcessStartInfo install = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "run", "install.sh") + "\" \"" + Base + "\"");
 			install.UseShellExecute = false;
@@ -40,7 +45,7 @@ namespace ZENNODOR.Tests
 			Environment.CurrentDirectory = Path.Combine(Base, "iFDConvert");
 		}
 
-		static TelriLix.FrmContainer Start()
+		protected static TelriLix.FrmContainer Start()
 		{
 			TelriLix.FrmContainer bundle = new TelriLix.FrmContainer();
 			bundle.Show();
@@ -52,7 +57,7 @@ namespace ZENNODOR.Tests
 			errors.Add(e.Exception);
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Application.ThreadException -= OnError;
 			bundle.Dispose();
@@ -60,11 +65,22 @@ namespace ZENNODOR.Tests
 			Assert.Empty(errors);
 		}
 
-		Form Converter
+		protected Form Converter
 		{
 			get { return bundle.MdiChildren[0]; }
 		}
 
+		internal static void Toolbar(Form form, int index)
+		{
+			ToolBar toolBar = Ui.Field<ToolBar>(form, "toolBar1");
+			typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(toolBar.Buttons[index]) });
+		}
+	}
+
+	/// <summary>The desktop converter's jobs, run from the zennoDor Bundle.</summary>
+	public class DesktopTests : BundleTests
+	{
 		Control[] Details
 		{
 			get { return Ui.Field<Control[]>(Converter, "arrDetails"); }
@@ -106,13 +122,6 @@ namespace ZENNODOR.Tests
 		void Toolbar(int index)
 		{
 			Toolbar(bundle, index);
-		}
-
-		internal static void Toolbar(Form form, int index)
-		{
-			ToolBar toolBar = Ui.Field<ToolBar>(form, "toolBar1");
-			typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(toolBar.Buttons[index]) });
 		}
 
 		[Fact]

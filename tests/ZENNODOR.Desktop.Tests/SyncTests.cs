@@ -12,23 +12,11 @@ using Xunit;
 namespace ZENNODOR.Tests
 {
 	/// <summary>File > Synchronize DataBase between the host's measures.mdb and the Pocket PC's measures.sdf (the device is this machine).</summary>
-	public class SyncTests : IDisposable
+	public class SyncTests : BundleTests
 	{
-		const string Sdf = "/Program Files/ZENNODOR/GalsaLio/measures.sdf";
-		readonly TelriLix.FrmContainer bundle;
-
-		public SyncTests()
+		public override void Dispose()
 		{
-			File.Delete(Sdf);
-			DesktopTests.Install();
-			bundle = new TelriLix.FrmContainer();
-			bundle.Show();
-		}
-
-		public void Dispose()
-		{
-			bundle.Dispose();
-			Application.DoEvents();
+			base.Dispose();
 			// the device's PocketUpdater waits on its own message box ("Database successfully synchronized.")
 			Process.Start("pkill", "-f PocketUpdater.exe").WaitForExit();
 		}
@@ -66,7 +54,7 @@ namespace ZENNODOR.Tests
 					compared(sync);
 					sync.Close();
 				}))
-					Ui.Field<MenuItem>(bundle.MdiChildren[0], "miBackup").PerformClick();
+					Ui.Field<MenuItem>(Converter, "miBackup").PerformClick();
 				return boxes.Texts.ToArray();
 			}
 		}
@@ -74,7 +62,7 @@ namespace ZENNODOR.Tests
 		[Fact]
 		public void HostToPocketOverwritesTheDeviceDatabase()
 		{
-			Scalar(DesktopTests.Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
+			Scalar(Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
 
 			string[] messages = Synchronize("rbDesk_Pocket", sync => { });
 
@@ -90,14 +78,14 @@ namespace ZENNODOR.Tests
 			string[] messages = Synchronize("rbPocket_desk", sync => { });
 
 			Assert.Equal(new[] { "Host database is successfully synchronized." }, messages);
-			Assert.Equal("1609", Factor(DesktopTests.Mdb, "mi"));
-			Assert.Equal(47L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM measures_details"));
+			Assert.Equal("1609", Factor(Mdb, "mi"));
+			Assert.Equal(47L, Scalar(Mdb, "SELECT COUNT(*) FROM measures_details"));
 		}
 
 		[Fact]
 		public void CompareShowsTheDifferencesAndOverwriteMakesBothSidesAgree()
 		{
-			Scalar(DesktopTests.Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
+			Scalar(Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
 			Scalar(Sdf, "UPDATE measures_details SET ffactor = 1609.0 WHERE cmeasure_code IN ('mi', 'yd')");
 			int differences = 0;
 			Color[] colours = null;
@@ -125,18 +113,18 @@ namespace ZENNODOR.Tests
 			Assert.Equal(new[] { "mi:To Host PC", "yd:To Pocket PC" }, targets.OrderBy(target => target));
 			Assert.Equal(new[] { Color.LightYellow, Color.LightSkyBlue }, colours);
 			Assert.Contains("The databases are compared successfully. \r\nFollow the steps on your Pocket PC screen.", messages);
-			Assert.Equal("1609", Factor(DesktopTests.Mdb, "mi"));
-			Assert.Equal("0.9144", Factor(DesktopTests.Mdb, "yd"));
+			Assert.Equal("1609", Factor(Mdb, "mi"));
+			Assert.Equal("0.9144", Factor(Mdb, "yd"));
 			Assert.Equal("0.9144", DeviceFactor("yd", "0.9144"));
 			Assert.Equal("1609", Factor(Sdf, "mi"));
 			// closing the form empties the Pocket_ tables
-			Assert.Equal(0L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM Pocket_measures_details"));
+			Assert.Equal(0L, Scalar(Mdb, "SELECT COUNT(*) FROM Pocket_measures_details"));
 		}
 	
 		[Fact]
 		public void OverwriteDBRestoresItsBackupWhenATableCannotBeEmptied()
 		{
-			string location = Path.Combine(DesktopTests.Base, "iFDConvert");
+			string location = Path.Combine(Base, "iFDConvert");
 			DataSet xml = new DataSet();
 			xml.Tables.Add("measures_details").Columns.Add("cmeasure_code");
 			xml.Tables.Add("no_such_table").Columns.Add("cmeasure_code");
@@ -149,14 +137,14 @@ namespace ZENNODOR.Tests
 				Assert.False(new LorvaVex.DBWrapper(0, location, "measures").overwriteDB());
 				Assert.Equal(new[] { "Error Deleting Table no_such_table", "Sync Operation can not be executed." }, boxes.Texts.Skip(1));
 			}
-			Assert.Equal(47L, Scalar(DesktopTests.Mdb, "SELECT COUNT(*) FROM measures_details"));
+			Assert.Equal(47L, Scalar(Mdb, "SELECT COUNT(*) FROM measures_details"));
 			Assert.False(File.Exists(Path.Combine(location, "measuresBACKUP.mdb")));
 		}
 
 		[Fact]
 		public void AnXmlWithoutItsClosingTagIsCorrupt()
 		{
-			string xml = Path.Combine(DesktopTests.Base, "iFDConvert", "XMLFilePocketDB.xml");
+			string xml = Path.Combine(Base, "iFDConvert", "XMLFilePocketDB.xml");
 			System.Reflection.MethodInfo isCorrupt = typeof(LorvaVex.SyncForm).GetMethod("isXMLFileCorrupt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			using (LorvaVex.SyncForm sync = new LorvaVex.SyncForm())
 			{

@@ -23,7 +23,7 @@ namespace ZENNODOR.Tests
 			File.Delete(Db);
 			File.Delete(Backup);
 			File.Delete(Xml);
-			Sql(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "measures.sql")));
+			Sql(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(PocketUpdaterTests).Assembly.Location), "measures.sql")));
 		}
 
 		static object Sql(string sql)
