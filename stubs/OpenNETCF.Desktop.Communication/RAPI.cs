@@ -55,6 +55,11 @@ namespace OpenNETCF.Desktop.Communication
 			return File.Exists(DevicePath(remoteFileName));
 		}
 
+		public long GetDeviceFileSize(string remoteFileName)
+		{
+			return new FileInfo(DevicePath(remoteFileName)).Length;
+		}
+
 		public void DeleteDeviceFile(string remoteFileName)
 		{
 			File.Delete(DevicePath(remoteFileName));

@@ -89,9 +89,9 @@ namespace LorvaVex
 		{
 			if (!m_rapi.DeviceFileExists(remoteFile))
 				return false;
-			long length = new System.IO.FileInfo(remoteFile).Length;
+			long length = m_rapi.GetDeviceFileSize(remoteFile);
 			System.Threading.Thread.Sleep(250);
-			return m_rapi.DeviceFileExists(remoteFile) && new System.IO.FileInfo(remoteFile).Length == length;
+			return m_rapi.DeviceFileExists(remoteFile) && m_rapi.GetDeviceFileSize(remoteFile) == length;
 		}
 	}
 }
