@@ -858,6 +858,21 @@ namespace galsaLio
 		}
 
 		/// <summary>
+		/// Set the value of the detail with this code,
+		/// when the view shows it
+		/// </summary>
+		/// <param name="code"></param>
+		/// <param name="value"></param>
+		private void SetValueByCode(string code, string value)
+		{
+			for(int i=0; i<PanelMeasures.Controls.Count; i++)
+			{
+				if(((CustomLabelTextBox)PanelMeasures.Controls[i]).Code == code)
+					((CustomLabelTextBox)PanelMeasures.Controls[i]).SetValue(value);
+			}
+		}
+
+		/// <summary>
 		/// Converts the number from Selected Base to Decimal base.
 		/// </summary>
 		/// <param name="numb"></param>
@@ -973,13 +988,13 @@ namespace galsaLio
 
 								#region Fill TextBoxes
 								CustomLabelTextBox.lastCode = "Oct";
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Oct);
+								SetValueByCode("Oct", Oct);
 
 								CustomLabelTextBox.lastCode = "Dec";
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Dec.ToString());
+								SetValueByCode("Dec", Dec.ToString());
 
 								CustomLabelTextBox.lastCode = "Hex";
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Hex);
+								SetValueByCode("Hex", Hex);
 								#endregion
 
 							}
@@ -992,13 +1007,13 @@ namespace galsaLio
 
 								#region Fill TextBoxes
 								CustomLabelTextBox.lastCode = "Bin";
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Bin);
+								SetValueByCode("Bin", Bin);
 
 								CustomLabelTextBox.lastCode = "Dec";
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Dec.ToString());
+								SetValueByCode("Dec", Dec.ToString());
 
 								CustomLabelTextBox.lastCode = "Hex";
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Hex);
+								SetValueByCode("Hex", Hex);
 								#endregion
 
 							}
@@ -1012,13 +1027,13 @@ namespace galsaLio
 
 								#region Fill TextBoxes
 								CustomLabelTextBox.lastCode = "Bin";
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Bin);
+								SetValueByCode("Bin", Bin);
 
 								CustomLabelTextBox.lastCode = "Oct";
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Oct);
+								SetValueByCode("Oct", Oct);
 
 								CustomLabelTextBox.lastCode = "Hex";
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Hex);
+								SetValueByCode("Hex", Hex);
 								#endregion
 
 							}
@@ -1031,13 +1046,13 @@ namespace galsaLio
 
 								#region Fill TextBoxes
 								CustomLabelTextBox.lastCode = "Bin";
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Bin);
+								SetValueByCode("Bin", Bin);
 
 								CustomLabelTextBox.lastCode = "Oct";
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Oct);
+								SetValueByCode("Oct", Oct);
 
 								CustomLabelTextBox.lastCode = "Dec";
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Dec.ToString());
+								SetValueByCode("Dec", Dec.ToString());
 								#endregion
 							}
 							#endregion
@@ -1075,15 +1090,15 @@ namespace galsaLio
 
 								#region Fill TextBoxes
 
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Rankine.ToString());
+								SetValueByCode("Rankine", Rankine.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Celsius.ToString());
+								SetValueByCode("Celsius", Celsius.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Fahrenheit.ToString());
+								SetValueByCode("Fahrenheit", Fahrenheit.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Kelvin.ToString());
+								SetValueByCode("Kelvin", Kelvin.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[4]).SetValue(Reaumur.ToString());
+								SetValueByCode("Reaumur", Reaumur.ToString());
 								#endregion
 
 							}
@@ -1104,11 +1119,11 @@ namespace galsaLio
 								#endregion
 
 								#region Fill TextBoxes
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Rankine.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Celsius.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Fahrenheit.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Kelvin.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[4]).SetValue(Reaumur.ToString());
+								SetValueByCode("Rankine", Rankine.ToString());
+								SetValueByCode("Celsius", Celsius.ToString());
+								SetValueByCode("Fahrenheit", Fahrenheit.ToString());
+								SetValueByCode("Kelvin", Kelvin.ToString());
+								SetValueByCode("Reaumur", Reaumur.ToString());
 								#endregion
 
 							}
@@ -1129,11 +1144,11 @@ namespace galsaLio
 								#endregion
 
 								#region Fill TextBoxes
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Rankine.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Celsius.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Fahrenheit.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Kelvin.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[4]).SetValue(Reaumur.ToString());
+								SetValueByCode("Rankine", Rankine.ToString());
+								SetValueByCode("Celsius", Celsius.ToString());
+								SetValueByCode("Fahrenheit", Fahrenheit.ToString());
+								SetValueByCode("Kelvin", Kelvin.ToString());
+								SetValueByCode("Reaumur", Reaumur.ToString());
 								#endregion
 							}
 							if(lastCode == "Rankine")
@@ -1148,16 +1163,16 @@ namespace galsaLio
 								Celsius				= Tools.FillTemperatureNumber(Celsius,Config.RoundDigits,"0");
 								Fahrenheit			= Rankine-459.67;
 								Fahrenheit			= Tools.FillTemperatureNumber(Fahrenheit,Config.RoundDigits,"0");
-								Reaumur				= ((Rankine * 5/9.0) +273.15) * 4/5.0;
+								Reaumur				= ((Rankine * 5/9.0) -273.15) * 4/5.0;
 								Reaumur				= Tools.FillTemperatureNumber(Reaumur,Config.RoundDigits,"0");
 								#endregion
 
 								#region Fill TextBoxes
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Rankine.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Celsius.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Fahrenheit.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Kelvin.ToString());
-								((CustomLabelTextBox)PanelMeasures.Controls[4]).SetValue(Reaumur.ToString());
+								SetValueByCode("Rankine", Rankine.ToString());
+								SetValueByCode("Celsius", Celsius.ToString());
+								SetValueByCode("Fahrenheit", Fahrenheit.ToString());
+								SetValueByCode("Kelvin", Kelvin.ToString());
+								SetValueByCode("Reaumur", Reaumur.ToString());
 								#endregion
 							}
 							if(lastCode == "Reaumur")
@@ -1177,15 +1192,15 @@ namespace galsaLio
 								#endregion
 
 								#region Fill TextBoxes
-								((CustomLabelTextBox)PanelMeasures.Controls[0]).SetValue(Rankine.ToString());
+								SetValueByCode("Rankine", Rankine.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[1]).SetValue(Celsius.ToString());
+								SetValueByCode("Celsius", Celsius.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[2]).SetValue(Fahrenheit.ToString());
+								SetValueByCode("Fahrenheit", Fahrenheit.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[3]).SetValue(Kelvin.ToString());
+								SetValueByCode("Kelvin", Kelvin.ToString());
 
-								((CustomLabelTextBox)PanelMeasures.Controls[4]).SetValue(Reaumur.ToString());
+								SetValueByCode("Reaumur", Reaumur.ToString());
 								#endregion
 
 							}

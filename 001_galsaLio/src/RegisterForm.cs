@@ -5,7 +5,8 @@ using System.Windows.Forms;
 namespace galsaLio
 {
 	/// <summary>
-	/// Registration of zennoDor Convert: the key the user types is checked by Registry.RegProgram
+	/// Registration of zennoDor Convert: the key the user types is checked by Crypter.Key.CheckKey,
+	/// and only a valid key goes on to Registry.RegProgram
 	/// </summary>
 	public class RegisterForm : System.Windows.Forms.Form
 	{
@@ -73,6 +74,21 @@ namespace galsaLio
 		{
 			if(txtKey.Text.Length == 0)
 				return;
+
+			bool valid;
+			try
+			{
+				valid = new Crypter.Key().CheckKey(txtKey.Text);
+			}
+			catch (FormatException)
+			{
+				valid = false;
+			}
+			if(!valid)
+			{
+				MessageBox.Show(Config.GetExternalValue("msgKey","System",Config.currentLanguage));
+				return;
+			}
 
 			Registry reg = new Registry();
 			reg.RegProgram(txtKey.Text);

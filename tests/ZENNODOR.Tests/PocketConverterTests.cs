@@ -79,7 +79,7 @@ namespace ZENNODOR.Tests
 		{
 			Ui.Focus(Ui.Field<TextBox>(Units.Single(unit => unit.Code == code), "TextBox"));
 			foreach (char digit in digits)
-				Ui.Click(Ui.Field<CustomButton>(Keypad, "tb" + digit));
+				Ui.Click(Ui.Field<CustomButton>(Keypad, digit == '.' ? "tbDot" : "tb" + digit));
 		}
 
 		string[] Values()
@@ -162,6 +162,43 @@ namespace ZENNODOR.Tests
 		}
 
 		[Fact]
+		public void CalcConvertsRankineToReaumur()
+		{
+			Choose("Temperature");
+			Type("Rankine", "491.67");
+			Ui.Click(Keypad.tbCalc);
+
+			Assert.Equal("Reaumur=0", Values()[4]);
+		}
+
+		/// <summary>Measures View: only these units of the main form's category are shown.</summary>
+		void Show(string category, params string[] codes)
+		{
+			Choose(category);
+			CategoryView view = Open<CategoryView>("menuCategoryView");
+			foreach (string code in codes)
+			{
+				Select(Ui.Field<ListBox>(view, "listBox1"), code);
+				Ui.Click(Ui.Field<Button>(view, "btnAdd"));
+			}
+			Ui.Click(Ui.Field<Button>(view, "btnOK"));
+		}
+
+		[Fact]
+		public void CalcFillsTheShownUnitsOfTemperatureAndBinaryOperations()
+		{
+			Show("Temperature", "Celsius", "Fahrenheit");
+			Type("Celsius", "100");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal(new[] { "Fahrenheit=212", "Celsius=100" }, Values());
+
+			Show("Binary Operations", "Bin", "Dec");
+			Type("Dec", "255");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal(new[] { "Dec=255", "Bin=11111111" }, Values());
+		}
+
+		[Fact]
 		public void CalcConvertsBetweenNumberBases()
 		{
 			Choose("Binary Operations");
@@ -203,29 +240,26 @@ namespace ZENNODOR.Tests
 		}
 
 		[Fact]
-		public void RegisterRefusesAWrongKey()
+		public void RegisterRefusesAWrongKeyAndTheTrialGoesOn()
 		{
 			Ui.Field<MenuItem>(form, "menuItem2").PerformClick();
 			RegisterForm register = Ui.OpenForm<RegisterForm>();
-			Ui.Field<TextBox>(register, "txtKey").Text = "123456789012";
-			try
+			using (MessageBoxes boxes = new MessageBoxes())
 			{
-				using (MessageBoxes boxes = new MessageBoxes(DialogResult.No))
+				foreach (string key in new[] { "123456789012", "ABCDEFGHIJKL" })
 				{
+					Ui.Field<TextBox>(register, "txtKey").Text = key;
 					Ui.Click(Ui.Field<Button>(register, "btnRegister"));
-					Assert.Equal("Trial period has expired!\r\nDo you want to register?", boxes.All);
 				}
-				Assert.False(galsaLio.Registry.IsRegistered);
-				Assert.False(galsaLio.Registry.REGISTERED);
-				Assert.True(register.IsDisposed);
+				Assert.Equal(new[] { "The registration key is not valid.", "The registration key is not valid." }, boxes.Texts);
 			}
-			finally
-			{
-				// the refused key stays in the registry, as RegProgram keeps it: put back this run's trial for the other tests
-				Microsoft.Win32.RegistryKey key = TrialKey(true);
-				key.SetValue("KEY", "TRIAL");
-				key.Flush();
-			}
+			register.Close();
+
+			Assert.Equal("TRIAL", TrialKey(false).GetValue("KEY"));
+			Choose("Length");
+			Type("km", "1");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal("m=1000.00", Values()[0]);
 		}
 
 		[Fact]
@@ -233,7 +267,7 @@ namespace ZENNODOR.Tests
 		{
 			Choose("Length");
 			CategoryView view = Open<CategoryView>("menuCategoryView");
-			Choose(Ui.Field<ComboBox>(view, "comboBox1"), "Length");
+			// the view opens on the main form's category
 			Assert.Equal(8, Ui.Field<ListBox>(view, "listBox1").Items.Count);
 			foreach (string code in new[] { "km", "mi" })
 			{

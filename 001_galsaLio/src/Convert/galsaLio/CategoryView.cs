@@ -217,8 +217,8 @@ namespace galsaLio
 			mySet.Tables.Clear();
 			mySet.Tables.Add(myLoad.LoadTableCategories(arr));
 			mySet.Tables["Categories"].DefaultView.Sort = "Name";
-			comboBox1.DataSource = mySet.Tables["Categories"].DefaultView;
 			comboBox1.DisplayMember = "Name";
+			comboBox1.DataSource = mySet.Tables["Categories"].DefaultView;
 		}
 
 		private void CategoryView_Load(object sender, System.EventArgs e)
@@ -244,7 +244,7 @@ namespace galsaLio
 					cnt++;
 					if (MainForm.comboSelectedItem!=null)
 					{
-						comboBox1.Text=MainForm.comboSelectedItem;						
+						comboBox1.SelectedIndex=comboBox1.FindStringExact(MainForm.comboSelectedItem);						
 						DataRowView row = (DataRowView)comboBox1.SelectedItem;
 						int id = (int)row["ID"];
 						ComboSelectedIndex = id;
@@ -257,7 +257,7 @@ namespace galsaLio
 						ComboSelectedIndex = id;
 						FillListBoxes(id);
 					}
-					comboBox1.Text=MainForm.comboSelectedItem;
+					comboBox1.SelectedIndex=comboBox1.FindStringExact(MainForm.comboSelectedItem);
 				}
 			}
 			listBox1.Focus();
