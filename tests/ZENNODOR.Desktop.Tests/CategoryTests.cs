@@ -149,17 +149,22 @@ namespace ZENNODOR.Tests
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM measures_details WHERE itopic = 10"));
 		}
 	
-		[Fact]
-		public void LanguagesChangeTheTextsOfTheConverterAndTheFormsItOpens()
+		void ChooseLanguage(string language)
 		{
 			using (new Dialogs("LanguageForm", languages =>
 			{
 				ListBox list = languages.Controls.OfType<ListBox>().Single();
 				Assert.Equal(new object[] { "lngEnglish", "lngGerman" }, list.Items.Cast<object>());
-				list.SelectedItem = "lngGerman";
+				list.SelectedItem = language;
 				languages.Controls.OfType<Button>().Single().PerformClick();
 			}))
 				Ui.Field<MenuItem>(Converter, "miLanguages").PerformClick();
+		}
+
+		[Fact]
+		public void LanguagesChangeTheTextsOfTheConverterAndTheFormsItOpens()
+		{
+			ChooseLanguage("lngGerman");
 
 			Assert.Equal("Datei", Ui.Field<MenuItem>(Converter, "miFile").Text);
 			Assert.Equal("Genauigkeit", Ui.Field<Label>(Converter, "label1").Text);
@@ -170,6 +175,21 @@ namespace ZENNODOR.Tests
 			string title = null;
 			Modify("miAddCategory", 1, dialog => title = dialog.Text);
 			Assert.Equal("Neue Kategorie", title);
+		}
+
+		/// <summary>The menu bar the Bundle shows: its MDI child's menu, merged into it.</summary>
+		string[] BundleMenu()
+		{
+			return Converter.MergedMenu.MenuItems.Cast<MenuItem>().Select(item => item.Text).ToArray();
+		}
+
+		[Fact]
+		public void LanguagesChangeTheBundlesMenuAtOnce()
+		{
+			ChooseLanguage("lngGerman");
+			Assert.Equal(new[] { "Datei", "Bearbeiten", "Ändern", "Hilfe" }, BundleMenu());
+			ChooseLanguage("lngEnglish");
+			Assert.Equal(new[] { "File", "Edit", "Modify", "Help" }, BundleMenu());
 		}
 	}
 }

@@ -228,6 +228,51 @@ namespace ZENNODOR.Tests
 		}
 
 		[Fact]
+		public void AfterTheTrialTheConverterClosesWhenTheRegisterDialogClosesWithoutAKey()
+		{
+			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio", true);
+			DateTime installed = DateTime.Now.AddDays(-7);
+			key.SetValue("Install Day", installed.Day);
+			key.SetValue("Install Month", installed.Month);
+			key.SetValue("Install Year", installed.Year);
+			try
+			{
+				bundle.Dispose();
+				using (MessageBoxes boxes = new MessageBoxes())
+				using (Dialogs register = new Dialogs("register", dialog => dialog.Close()))
+				{
+					bundle = Start();
+					Application.DoEvents();
+					Assert.Equal(1, register.Shown);
+					Assert.Empty(boxes.Texts);
+				}
+				Assert.Empty(bundle.MdiChildren);
+			}
+			finally
+			{
+				key.SetValue("Install Day", DateTime.Now.Day);
+				key.SetValue("Install Month", DateTime.Now.Month);
+				key.SetValue("Install Year", DateTime.Now.Year);
+			}
+		}
+
+		[Fact]
+		public void ClosingWithNoTopicChosenClosesTheBundle()
+		{
+			// Escape in the topic box: Mono's combo box then has no item selected
+			ComboBox topics = Ui.Field<ComboBox>(Converter, "cbTopics");
+			typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(Ui.Field<Control>(topics, "textbox_ctrl"), new object[] { new KeyPressEventArgs((char)Keys.Escape) });
+			Assert.Null(topics.SelectedValue);
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				bundle.Close();
+				Assert.Empty(boxes.Texts);
+			}
+			Assert.True(bundle.IsDisposed);
+		}
+
+		[Fact]
 		public void EditCopiesAndPastesTheFocusedMeasure()
 		{
 			Type("km", "12");

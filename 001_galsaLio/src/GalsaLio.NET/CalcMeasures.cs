@@ -697,7 +697,7 @@ namespace VelteZa
         private void CalcMeasures_Closing(object sender, CancelEventArgs e)
         {
             //save last topic and decimal places
-            DBCE.SaveCalcMeasuresStateOnExit((int)cbTopics.SelectedValue, spnbtn.GetValue());
+            DBCE.SaveCalcMeasuresStateOnExit(Convert.ToInt32(cbTopics.SelectedValue), spnbtn.GetValue());
         }
 
         private void cbAddNulls_CheckStateChanged(object sender, EventArgs e)
@@ -900,6 +900,12 @@ namespace VelteZa
 			mBoxText1 = lang.GetFromStringTable(prefix + "mBoxText1");
 			mBoxText2 = lang.GetFromStringTable(prefix + "mBoxText2");
 			mBoxText3 = lang.GetFromStringTable(prefix + "mBoxText3");
+			// Mono copies an MDI child's menu into the container's: merge it again for the new texts
+			if (this.MergedMenu != null)
+			{
+				this.MergedMenu.MenuItems.Clear();
+				this.MergedMenu.MergeMenu(this.Menu);
+			}
 		}
 		private void miLanguages_Click(object sender, System.EventArgs e)
 		{
@@ -962,7 +968,8 @@ namespace VelteZa
                     MessageBox.Show(exc.Message);
                 }
                 //Runs every time when CalcMeasures is opened in main.
-                registry.progResgister();
+                if (!registry.progResgister())
+                    this.BeginInvoke(new MethodInvoker(this.Close)); // once shown: Mono fails a form closed in its Load
                 
             }
             catch (Exception exc)

@@ -7,7 +7,8 @@ namespace reg_test
 	/// <summary>
 	/// Trial and registration of a ZENNODOR desktop program, kept beside its install Path in
 	/// HKLM\SOFTWARE\IFDAPPS\&lt;program&gt;: the first load records the trial, and once it has run out
-	/// every load opens the register dialog. A key is valid when Crypter.Key.CheckKey says so.
+	/// every load opens the register dialog; closed without a valid key, the program may not run.
+	/// A key is valid when Crypter.Key.CheckKey says so.
 	/// </summary>
 	public class zennodor_reg
 	{
@@ -30,29 +31,39 @@ namespace reg_test
 			return Registry.LocalMachine.CreateSubKey("SOFTWARE\\IFDAPPS\\" + progName);
 		}
 
-		public void progResgister()
+		/// <summary>Records the trial on the first load; true when the program may run, after the register dialog if need be.</summary>
+		public bool progResgister()
 		{
 			RegistryKey key = ProgKey(progName);
-			string regKey = (string)key.GetValue("KEY");
-			if (regKey == null)
+			if (key.GetValue("KEY") == null)
 			{
 				DateTime today = DateTime.Now;
 				key.SetValue("Install Year", today.Year);
 				key.SetValue("Install Month", today.Month);
 				key.SetValue("Install Day", today.Day);
 				key.SetValue("KEY", "TRIAL");
-				return;
+				return true;
 			}
-			if (regKey != "TRIAL" && IsValid(regKey))
-				return;
+			if (MayRun(key))
+				return true;
+
+			register r = new register(progName, progCode, bundleCode);
+			r.ShowDialog();
+			r.Dispose();
+			return MayRun(key);
+		}
+
+		/// <summary>A valid key of the program or of the Bundle, or the trial within its days.</summary>
+		private static bool MayRun(RegistryKey key)
+		{
+			string regKey = (string)key.GetValue("KEY");
+			RegistryKey bundle = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\ZENNODORBundle");
+			if (IsValid(regKey) || (bundle != null && IsValid((string)bundle.GetValue("KEY"))))
+				return true;
 
 			DateTime installDate = new DateTime((int)key.GetValue("Install Year"), (int)key.GetValue("Install Month"), (int)key.GetValue("Install Day"));
-			if ((DateTime.Now - installDate).Days > TRIALPERIOD || regKey != "TRIAL")
-			{
-				register r = new register(progName, progCode, bundleCode);
-				r.ShowDialog();
-				r.Dispose();
-			}
+			TimeSpan trial = DateTime.Now - installDate;
+			return regKey == "TRIAL" && trial.TotalDays >= 0 && trial.Days <= TRIALPERIOD;
 		}
 
 		public static bool isBundleInst()
@@ -64,7 +75,7 @@ namespace reg_test
 		{
 			try
 			{
-				return new Crypter.Key().CheckKey(key);
+				return key != null && new Crypter.Key().CheckKey(key);
 			}
 			catch (FormatException)
 			{
