@@ -1,7 +1,8 @@
 // Stand-in for the Microsoft Jet OLE DB provider (Access .mdb files, Windows only): the System.Data.OleDb
 // classes the desktop converter calls, compiled into it (these source types win over System.Data's, CS0436).
 // They hand on to SQLite through Mono.Data.Sqlite: measures.mdb is a SQLite file. As Jet does, they take
-// positional ? parameters, answer Int32 for integer columns and COUNT, and report every error as OleDbException.
+// positional ? parameters, answer Int32 for integer columns and COUNT, name a duplicated result column by its
+// select-list expression, and report every error as OleDbException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -299,7 +300,7 @@ namespace System.Data.OleDb
 		{
 			try
 			{
-				return new OleDbDataReader(ToSqlite().ExecuteReader(behavior));
+				return new OleDbDataReader(ToSqlite().ExecuteReader(behavior), CommandText);
 			}
 			catch (SqliteException e)
 			{
@@ -311,10 +312,33 @@ namespace System.Data.OleDb
 	public class OleDbDataReader : DbDataReader
 	{
 		readonly SqliteDataReader inner;
+		readonly string[] names;
 
-		internal OleDbDataReader(SqliteDataReader inner)
+		internal OleDbDataReader(SqliteDataReader inner, string commandText)
 		{
 			this.inner = inner;
+			names = JetNames(inner, commandText);
+		}
+
+		// Jet names a column that appears twice in a result by its select-list expression (A.cmeasure_code,
+		// B.cmeasure_code), where SQLite gives the bare column name
+		static string[] JetNames(SqliteDataReader reader, string commandText)
+		{
+			string[] sqlite = new string[reader.FieldCount];
+			for (int i = 0; i < sqlite.Length; i++)
+				sqlite[i] = reader.GetName(i);
+			string[] names = (string[])sqlite.Clone();
+			string sql = commandText.Trim();
+			int from = sql.IndexOf(" FROM ", StringComparison.OrdinalIgnoreCase);
+			if (!sql.StartsWith("SELECT ", StringComparison.OrdinalIgnoreCase) || from < 0)
+				return names;
+			string[] selectList = sql.Substring(7, from - 7).Split(',');
+			if (selectList.Length != names.Length)
+				return names;
+			for (int i = 0; i < names.Length; i++)
+				if (Array.FindAll(sqlite, name => name == sqlite[i]).Length > 1)
+					names[i] = selectList[i].Trim();
+			return names;
 		}
 
 		// Jet has no 64-bit integers: integer columns and COUNT come out as Int32
@@ -340,7 +364,7 @@ namespace System.Data.OleDb
 		public override long GetBytes(int ordinal, long offset, byte[] buffer, int bufferOffset, int length) { return inner.GetBytes(ordinal, offset, buffer, bufferOffset, length); }
 		public override long GetChars(int ordinal, long offset, char[] buffer, int bufferOffset, int length) { return inner.GetChars(ordinal, offset, buffer, bufferOffset, length); }
 		public override string GetDataTypeName(int ordinal) { return inner.GetDataTypeName(ordinal); }
-		public override string GetName(int ordinal) { return inner.GetName(ordinal); }
+		public override string GetName(int ordinal) { return names[ordinal]; }
 		public override int GetOrdinal(string name) { return inner.GetOrdinal(name); }
 		public override bool IsDBNull(int ordinal) { return inner.IsDBNull(ordinal); }
 		public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }

@@ -17,8 +17,23 @@ namespace ZENNODOR.Tests
 		public override void Dispose()
 		{
 			base.Dispose();
-			// the device's PocketUpdater waits on its own message box ("Database successfully synchronized.")
-			Process.Start("pkill", "-f PocketUpdater.exe").WaitForExit();
+			// the device's PocketUpdater waits on its own message box ("Database successfully synchronized."):
+			// end those this run started, the test process's children
+			string self = Process.GetCurrentProcess().Id.ToString();
+			foreach (Process device in Process.GetProcesses())
+			{
+				try
+				{
+					string stat = File.ReadAllText("/proc/" + device.Id + "/stat");
+					if (stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1] != self || !File.ReadAllText("/proc/" + device.Id + "/cmdline").Contains("PocketUpdater.exe"))
+						continue;
+					device.Kill();
+					device.WaitForExit();
+				}
+				catch (IOException)
+				{
+				}
+			}
 		}
 
 		static object Scalar(string db, string sql)
@@ -90,6 +105,8 @@ namespace ZENNODOR.Tests
 			int differences = 0;
 			Color[] colours = null;
 			string[] targets = null;
+			string[] headers = null;
+			bool comboLeft = true;
 
 			string[] messages = Synchronize("rbCompare", sync =>
 			{
@@ -101,15 +118,19 @@ namespace ZENNODOR.Tests
 				ComboBox target = Ui.Field<ComboBox>(grid.TableStyles[0].GridColumnStyles["TARGET"], "ColumnComboBox");
 				foreach (string[] choice in new[] { new[] { "mi", "To Host PC" }, new[] { "yd", "To Pocket PC" } })
 				{
-					grid.CurrentCell = new DataGridCell(rows.Rows.IndexOf(rows.Select("cmeasure_code = '" + choice[0] + "'")[0]), rows.Columns.IndexOf("TARGET"));
+					grid.CurrentCell = new DataGridCell(rows.Rows.IndexOf(rows.Select("[A.cmeasure_code] = '" + choice[0] + "'")[0]), rows.Columns.IndexOf("TARGET"));
 					target.SelectedItem = choice[1];
 				}
-				grid.CurrentCell = new DataGridCell(0, 0);
-				targets = rows.Rows.Cast<DataRow>().Select(row => row["cmeasure_code"] + ":" + row["TARGET"]).ToArray();
+				targets = rows.Rows.Cast<DataRow>().Select(row => row["A.cmeasure_code"] + ":" + row["TARGET"]).ToArray();
+				headers = grid.TableStyles[0].GridColumnStyles.Cast<DataGridColumnStyle>().Select(column => column.HeaderText + "/" + column.Width).ToArray();
 				Ui.Field<Button>(sync, "butOverwrite").PerformClick();
+				// the user clicks Overwrite while the combo box still stands over the last TARGET chosen
+				comboLeft = target.Visible;
 			});
 
 			Assert.Equal(2, differences);
+			Assert.Equal(new[] { "Abbreviation/75", "Name/100", "Factor/70", "Category/75", "Abbreviation/75", "Name/100", "Factor/70", "Category/75", "TARGET/75" }, headers);
+			Assert.False(comboLeft);
 			Assert.Equal(new[] { "mi:To Host PC", "yd:To Pocket PC" }, targets.OrderBy(target => target));
 			Assert.Equal(new[] { Color.LightYellow, Color.LightSkyBlue }, colours);
 			Assert.Contains("The databases are compared successfully. \r\nFollow the steps on your Pocket PC screen.", messages);

@@ -6,7 +6,8 @@ namespace LorvaVex
 {
 	/// <summary>
 	/// A DataGrid column whose cells are chosen from a list: while a cell is edited its ColumnComboBox
-	/// stands over it, and the item chosen there becomes the cell's value
+	/// stands over it, and the item chosen there becomes the cell's value; it goes when the edit ends
+	/// or the grid gets a new table
 	/// </summary>
 	public class DataGridComboBoxColumn : DataGridTextBoxColumn
 	{
@@ -42,6 +43,19 @@ namespace LorvaVex
 			m_editing = false;
 			ColumnComboBox.Visible = false;
 			base.ConcedeFocus();
+		}
+
+		protected override void SetDataGridInColumn(DataGrid value)
+		{
+			base.SetDataGridInColumn(value);
+			if (value != null)
+				value.DataSourceChanged += new EventHandler(DataGrid_DataSourceChanged);
+		}
+
+		// the grid gets a new table: this column is no longer edited
+		private void DataGrid_DataSourceChanged(object sender, EventArgs e)
+		{
+			ConcedeFocus();
 		}
 
 		private void ColumnComboBox_SelectedIndexChanged(object sender, EventArgs e)
