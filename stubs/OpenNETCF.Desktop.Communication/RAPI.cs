@@ -40,8 +40,11 @@ namespace OpenNETCF.Desktop.Communication
 			return Path.GetFullPath(path.Replace('\\', '/'));
 		}
 
+		// the copy is a new file: a device program still running keeps the one it was started from
 		public void CopyFileToDevice(string localFileName, string remoteFileName, bool overwrite)
 		{
+			if (overwrite)
+				File.Delete(DevicePath(remoteFileName));
 			File.Copy(DevicePath(localFileName), DevicePath(remoteFileName), overwrite);
 		}
 

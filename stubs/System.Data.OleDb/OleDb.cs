@@ -309,15 +309,44 @@ namespace System.Data.OleDb
 		}
 	}
 
+	// Jet lets other connections write while a reader is open; SQLite does not while its statement is active,
+	// so the reader takes its rows when the command runs and lets SQLite's statement go
 	public class OleDbDataReader : DbDataReader
 	{
-		readonly SqliteDataReader inner;
+		readonly string[] sqliteNames;
 		readonly string[] names;
+		readonly Type[] types;
+		readonly string[] typeNames;
+		readonly DataTable schema;
+		readonly List<object[]> rows = new List<object[]>();
+		readonly int recordsAffected;
+		int row = -1;
+		bool closed;
 
 		internal OleDbDataReader(SqliteDataReader inner, string commandText)
 		{
-			this.inner = inner;
-			names = JetNames(inner, commandText);
+			using (inner)
+			{
+				names = JetNames(inner, commandText);
+				sqliteNames = new string[names.Length];
+				types = new Type[names.Length];
+				typeNames = new string[names.Length];
+				for (int i = 0; i < names.Length; i++)
+				{
+					sqliteNames[i] = inner.GetName(i);
+					types[i] = inner.GetFieldType(i) == typeof(long) ? typeof(int) : inner.GetFieldType(i);
+					typeNames[i] = inner.GetDataTypeName(i);
+				}
+				schema = names.Length > 0 ? inner.GetSchemaTable() : null;
+				while (inner.Read())
+				{
+					object[] values = new object[names.Length];
+					for (int i = 0; i < values.Length; i++)
+						values[i] = AsJet(inner.GetValue(i));
+					rows.Add(values);
+				}
+				recordsAffected = inner.RecordsAffected;
+			}
 		}
 
 		// Jet names a column that appears twice in a result by its select-list expression (A.cmeasure_code,
@@ -347,37 +376,40 @@ namespace System.Data.OleDb
 			return value is long ? (object)Convert.ToInt32(value) : value;
 		}
 
-		public override object GetValue(int ordinal) { return AsJet(inner.GetValue(ordinal)); }
-		public override Type GetFieldType(int ordinal) { Type type = inner.GetFieldType(ordinal); return type == typeof(long) ? typeof(int) : type; }
-		public override int GetInt32(int ordinal) { return Convert.ToInt32(inner.GetValue(ordinal)); }
-		public override double GetDouble(int ordinal) { return Convert.ToDouble(inner.GetValue(ordinal)); }
-		public override string GetString(int ordinal) { return inner.GetString(ordinal); }
-		public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(inner.GetValue(ordinal)); }
-		public override short GetInt16(int ordinal) { return Convert.ToInt16(inner.GetValue(ordinal)); }
-		public override long GetInt64(int ordinal) { return Convert.ToInt64(inner.GetValue(ordinal)); }
-		public override float GetFloat(int ordinal) { return Convert.ToSingle(inner.GetValue(ordinal)); }
-		public override decimal GetDecimal(int ordinal) { return Convert.ToDecimal(inner.GetValue(ordinal)); }
-		public override DateTime GetDateTime(int ordinal) { return inner.GetDateTime(ordinal); }
-		public override byte GetByte(int ordinal) { return inner.GetByte(ordinal); }
-		public override char GetChar(int ordinal) { return inner.GetChar(ordinal); }
-		public override Guid GetGuid(int ordinal) { return inner.GetGuid(ordinal); }
-		public override long GetBytes(int ordinal, long offset, byte[] buffer, int bufferOffset, int length) { return inner.GetBytes(ordinal, offset, buffer, bufferOffset, length); }
-		public override long GetChars(int ordinal, long offset, char[] buffer, int bufferOffset, int length) { return inner.GetChars(ordinal, offset, buffer, bufferOffset, length); }
-		public override string GetDataTypeName(int ordinal) { return inner.GetDataTypeName(ordinal); }
+		object Value(int ordinal) { return rows[row][ordinal]; }
+
+		public override object GetValue(int ordinal) { return Value(ordinal); }
+		public override Type GetFieldType(int ordinal) { return types[ordinal]; }
+		public override int GetInt32(int ordinal) { return Convert.ToInt32(Value(ordinal)); }
+		public override double GetDouble(int ordinal) { return Convert.ToDouble(Value(ordinal)); }
+		public override string GetString(int ordinal) { return Convert.ToString(Value(ordinal)); }
+		public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(Value(ordinal)); }
+		public override short GetInt16(int ordinal) { return Convert.ToInt16(Value(ordinal)); }
+		public override long GetInt64(int ordinal) { return Convert.ToInt64(Value(ordinal)); }
+		public override float GetFloat(int ordinal) { return Convert.ToSingle(Value(ordinal)); }
+		public override decimal GetDecimal(int ordinal) { return Convert.ToDecimal(Value(ordinal)); }
+		public override DateTime GetDateTime(int ordinal) { return Convert.ToDateTime(Value(ordinal)); }
+		public override byte GetByte(int ordinal) { return Convert.ToByte(Value(ordinal)); }
+		public override char GetChar(int ordinal) { return Convert.ToChar(Value(ordinal)); }
+		public override Guid GetGuid(int ordinal) { return (Guid)Value(ordinal); }
+		public override long GetBytes(int ordinal, long offset, byte[] buffer, int bufferOffset, int length) { throw new NotSupportedException(); }
+		public override long GetChars(int ordinal, long offset, char[] buffer, int bufferOffset, int length) { throw new NotSupportedException(); }
+		public override string GetDataTypeName(int ordinal) { return typeNames[ordinal]; }
 		public override string GetName(int ordinal) { return names[ordinal]; }
-		public override int GetOrdinal(string name) { return inner.GetOrdinal(name); }
-		public override bool IsDBNull(int ordinal) { return inner.IsDBNull(ordinal); }
-		public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
+		public override int GetOrdinal(string name) { return Array.FindIndex(sqliteNames, column => string.Equals(column, name, StringComparison.OrdinalIgnoreCase)); }
+		public override bool IsDBNull(int ordinal) { return Value(ordinal) is DBNull; }
+		public override DataTable GetSchemaTable() { return schema; }
 		public override IEnumerator GetEnumerator() { return new DbEnumerator(this); }
 		public override object this[int ordinal] { get { return GetValue(ordinal); } }
 		public override object this[string name] { get { return GetValue(GetOrdinal(name)); } }
-		public override int Depth { get { return inner.Depth; } }
-		public override int FieldCount { get { return inner.FieldCount; } }
-		public override bool HasRows { get { return inner.HasRows; } }
-		public override bool IsClosed { get { return inner.IsClosed; } }
-		public override int RecordsAffected { get { return inner.RecordsAffected; } }
-		public override void Close() { inner.Close(); }
-		public override bool NextResult() { return inner.NextResult(); }
+		public override int Depth { get { return 0; } }
+		public override int FieldCount { get { return names.Length; } }
+		public override bool HasRows { get { return rows.Count > 0; } }
+		public override bool IsClosed { get { return closed; } }
+		public override int RecordsAffected { get { return recordsAffected; } }
+		public override void Close() { closed = true; }
+		public override bool NextResult() { return false; }
+		public override bool Read() { return ++row < rows.Count; }
 
 		public override int GetValues(object[] values)
 		{
@@ -385,18 +417,6 @@ namespace System.Data.OleDb
 			for (int i = 0; i < count; i++)
 				values[i] = GetValue(i);
 			return count;
-		}
-
-		public override bool Read()
-		{
-			try
-			{
-				return inner.Read();
-			}
-			catch (SqliteException e)
-			{
-				throw OleDbException.From(e);
-			}
 		}
 	}
 

@@ -102,6 +102,10 @@ namespace ZENNODOR.Tests
 		{
 			Scalar(Mdb, "UPDATE measures_details SET ffactor = 1609.35 WHERE cmeasure_code = 'mi'");
 			Scalar(Sdf, "UPDATE measures_details SET ffactor = 1609.0 WHERE cmeasure_code IN ('mi', 'yd')");
+			// a measure on one side only is copied to the other before the differences are listed
+			Scalar(Sdf, "DELETE FROM measures_details WHERE cmeasure_code = 'in'");
+			Scalar(Sdf, "INSERT INTO measures_details VALUES ('zz', 'Zed', 'm', 2.5, 9, 0, 0, 1, 1, '', '')");
+			long hostOnlyCopied = 0;
 			int differences = 0;
 			Color[] colours = null;
 			string[] targets = null;
@@ -113,6 +117,7 @@ namespace ZENNODOR.Tests
 				DataGrid grid = Ui.Field<DataGrid>(sync, "dataGrid1");
 				DataTable rows = (DataTable)grid.DataSource;
 				differences = rows.Rows.Count;
+				hostOnlyCopied = (long)Scalar(Mdb, "SELECT COUNT(*) FROM Pocket_measures_details WHERE cmeasure_code = 'in'");
 				colours = new[] { 0, 4 }.Select(column => (Color)sync.GetType().GetMethod("MyGetColorRowCol").Invoke(sync, new object[] { 0, column })).ToArray();
 				// the user picks each row's TARGET in the grid's combo box
 				ComboBox target = Ui.Field<ComboBox>(grid.TableStyles[0].GridColumnStyles["TARGET"], "ColumnComboBox");
@@ -133,7 +138,10 @@ namespace ZENNODOR.Tests
 			Assert.False(comboLeft);
 			Assert.Equal(new[] { "mi:To Host PC", "yd:To Pocket PC" }, targets.OrderBy(target => target));
 			Assert.Equal(new[] { Color.LightYellow, Color.LightSkyBlue }, colours);
-			Assert.Contains("The databases are compared successfully. \r\nFollow the steps on your Pocket PC screen.", messages);
+			Assert.Equal(new[] { "Database on Pocket PC is now synchronizing. Follow the steps on your Pocket PC screen.", "The databases are compared successfully. \r\nFollow the steps on your Pocket PC screen." }, messages.Distinct());
+			Assert.Equal(1L, hostOnlyCopied);
+			Assert.Equal("2.5", Factor(Mdb, "zz"));
+			Assert.Equal("0.0254", DeviceFactor("in", "0.0254"));
 			Assert.Equal("1609", Factor(Mdb, "mi"));
 			Assert.Equal("0.9144", Factor(Mdb, "yd"));
 			Assert.Equal("0.9144", DeviceFactor("yd", "0.9144"));

@@ -234,11 +234,11 @@ namespace LorvaVex
 					m_OleDataReader=m_OleCmd.ExecuteReader();
 					/*Copy the new difference to the table*/
 					while(m_OleDataReader.Read()){
-						if(!TopicExhisting(m_OleDataReader.GetValue(0).ToString(),tableTopicsNameTO,tableTopicsNameFROM))return false;
+						if(!TopicExhisting(m_OleDataReader["itopic"].ToString(),tableTopicsNameTO,tableTopicsNameFROM))return false;
 						SQL="INSERT INTO "+tableDetailsNameTO+" SELECT * "+
 							" FROM "+tableDetailsNameFROM+" AS B " +
 							" WHERE B.cmeasure_code = ?";
-						if(!ExecuteSQL(SQL,new OleDbParameter("cmeasure_code",m_OleDataReader.GetValue(2).ToString())))return false;
+						if(!ExecuteSQL(SQL,new OleDbParameter("cmeasure_code",m_OleDataReader["cmeasure_code"].ToString())))return false;
 					}
 					return true;
 				}
