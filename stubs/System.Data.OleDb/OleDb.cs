@@ -327,16 +327,16 @@ namespace System.Data.OleDb
 		{
 			using (inner)
 			{
-				names = JetNames(inner, commandText);
-				sqliteNames = new string[names.Length];
-				types = new Type[names.Length];
-				typeNames = new string[names.Length];
-				for (int i = 0; i < names.Length; i++)
+				sqliteNames = new string[inner.FieldCount];
+				types = new Type[sqliteNames.Length];
+				typeNames = new string[sqliteNames.Length];
+				for (int i = 0; i < sqliteNames.Length; i++)
 				{
 					sqliteNames[i] = inner.GetName(i);
 					types[i] = inner.GetFieldType(i) == typeof(long) ? typeof(int) : inner.GetFieldType(i);
 					typeNames[i] = inner.GetDataTypeName(i);
 				}
+				names = JetNames(sqliteNames, commandText);
 				schema = names.Length > 0 ? inner.GetSchemaTable() : null;
 				while (inner.Read())
 				{
@@ -351,11 +351,8 @@ namespace System.Data.OleDb
 
 		// Jet names a column that appears twice in a result by its select-list expression (A.cmeasure_code,
 		// B.cmeasure_code), where SQLite gives the bare column name
-		static string[] JetNames(SqliteDataReader reader, string commandText)
+		static string[] JetNames(string[] sqlite, string commandText)
 		{
-			string[] sqlite = new string[reader.FieldCount];
-			for (int i = 0; i < sqlite.Length; i++)
-				sqlite[i] = reader.GetName(i);
 			string[] names = (string[])sqlite.Clone();
 			string sql = commandText.Trim();
 			int from = sql.IndexOf(" FROM ", StringComparison.OrdinalIgnoreCase);
