@@ -30,7 +30,7 @@ namespace LorvaVex
 				dsExhRec = new System.Data.DataSet();
 				dsNewRec = new System.Data.DataSet();
 				currRow = 0;
-				m_connector.DeleteFILE(Location+"\\" + 
+				m_connector.DeleteFILE(dbDesc.PocketDest+"\\" + 
 					                       dbDesc.XMLFilePocketDB);
 				m_connector.CopyFileToDevice(Location+"\\PocketUpdater.exe",
 					                             dbDesc.PocketDest+"\\PocketUpdater.exe");
@@ -41,8 +41,8 @@ namespace LorvaVex
 				{
 				}while(!m_connector.ExhistsXML(dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB));
 
-				m_connector.CopyFileFromDevice(dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB,
-					                               Location+"\\" + dbDesc.XMLFilePocketDB);
+				m_connector.CopyFileFromDevice(Location+"\\" + dbDesc.XMLFilePocketDB,
+					                               dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB);
 				dsExhRec = new System.Data.DataSet();
 				dsNewRec.ReadXml(Location+"\\XMLFile1.xml");
 				dsExhRec.ReadXml(Location+"\\XMLFile.xml");
@@ -58,9 +58,9 @@ namespace LorvaVex
 		{
 			try
 			{
-				for(int i=0;i<dsNewRec.Tables[1].Rows.Count;i++)
+				for(int i=dsNewRec.Tables[1].DefaultView.Count-1;i>=0;i--)
 					if(id.ToString()==dsNewRec.Tables[1].DefaultView[i]["id"].ToString())				
-						dsNewRec.Tables[1].Rows[i].Delete();
+						dsNewRec.Tables[1].DefaultView[i].Delete();
 			}
 			
 			catch(Exception ex)
@@ -80,9 +80,9 @@ namespace LorvaVex
 						dsExhRec.Tables[1].Rows.Add(dsExhRec.Tables[1].NewRow());
 						for(int k=0;k<dsExhRec.Tables[1].Columns.Count;k++)
 						{
-							dsExhRec.Tables[1].DefaultView[dsNewRec.Tables[1].Rows.Count-1][k] = dsNewRec.Tables[1].DefaultView[i][k];
+							dsExhRec.Tables[1].DefaultView[dsExhRec.Tables[1].DefaultView.Count-1][k] = dsNewRec.Tables[1].DefaultView[i][k];
 						}
-						dsExhRec.Tables[1].DefaultView[i][0] = newID;
+						dsExhRec.Tables[1].DefaultView[dsExhRec.Tables[1].DefaultView.Count-1][0] = newID;
 					}
 				}
 			}
@@ -106,9 +106,9 @@ namespace LorvaVex
 					dsExhRec.Tables[0].Rows.Add(dsExhRec.Tables[0].NewRow());
 					for(int j=0;j<dsExhRec.Tables[0].Columns.Count;j++)
 					{
-						dsExhRec.Tables[0].DefaultView[currRecordID][j] = dsNewRec.Tables[0].DefaultView[i][j];
+						dsExhRec.Tables[0].DefaultView[dsExhRec.Tables[0].DefaultView.Count-1][j] = dsNewRec.Tables[0].DefaultView[i][j];
 					}
-					dsExhRec.Tables[0].DefaultView[currRecordID][4] = currRecordID;
+					dsExhRec.Tables[0].DefaultView[dsExhRec.Tables[0].DefaultView.Count-1][4] = currRecordID;
 					for(int j=0;j<dsNewRec.Tables[1].Rows.Count;j++)
 					{
 						if(int.Parse(dsNewRec.Tables[1].DefaultView[j][0].ToString())==int.Parse(dsNewRec.Tables[0].DefaultView[i][4].ToString()))

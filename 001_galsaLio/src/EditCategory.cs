@@ -368,7 +368,7 @@ namespace galsaLio
 		{
 			if (treeView.SelectedNode != null) 
 			{
-				if (txtFactorGot_Focus)
+				if (txtFactorGot_Focus && txtDetail.Text == treeView.SelectedNode.Text)
 				{
 					txtFactorGot_Focus = false;
 					EditTreeView(arrCurrentTreeContent);

@@ -1433,10 +1433,10 @@ namespace galsaLio
 			for(int i=0; i<PanelMeasures.Controls.Count; i++)
 			{
 				((CustomLabelTextBox)PanelMeasures.Controls[i]).SetValue("");
-				CustomLabelTextBox.SelectedBox.BackColor = Color.White;
+				if(CustomLabelTextBox.SelectedBox != null) CustomLabelTextBox.SelectedBox.BackColor = Color.White;
 			}
 
-			CustomLabelTextBox.SelectedBox.BackColor = Color.White;
+			if(CustomLabelTextBox.SelectedBox != null) CustomLabelTextBox.SelectedBox.BackColor = Color.White;
 		}
 
 		public void SetSystemNames()

@@ -51,11 +51,7 @@ namespace ZENNODOR.Tests
 
 		static object Scalar(string sql)
 		{
-			using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Mdb))
-			{
-				conn.Open();
-				return new Mono.Data.Sqlite.SqliteCommand(sql, conn).ExecuteScalar();
-			}
+			return Scalar(Mdb, sql);
 		}
 
 		void AddData()

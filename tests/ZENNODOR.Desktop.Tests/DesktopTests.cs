@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace ZENNODOR.Tests
@@ -43,6 +44,15 @@ namespace ZENNODOR.Tests
 			Assert.Equal(0, process.ExitCode);
 			// the program's shortcut starts it in its folder
 			Environment.CurrentDirectory = Path.Combine(Base, "iFDConvert");
+		}
+
+		internal static object Scalar(string db, string sql)
+		{
+			using (SqliteConnection conn = new SqliteConnection("Data Source=" + db))
+			{
+				conn.Open();
+				return new SqliteCommand(sql, conn).ExecuteScalar();
+			}
 		}
 
 		protected static TelriLix.FrmContainer Start()
@@ -144,6 +154,45 @@ namespace ZENNODOR.Tests
 			Answer();
 
 			Assert.Equal(new[] { "m=1'000.000", "km=1.000", "cm=100'000.000", "mm=1'000'000.000", "mi=0.621", "yd=1'093.613", "ft=3'280.840", "in=39'370.079" }, Values());
+
+			// typed on the keyboard, a comma turns into the point and the typing goes on after it
+			foreach (Control detail in Details)
+				Ui.Field<TextBox>(detail, "txtBox").Text = "";
+			foreach (string key in new[] { "1", ",", "5" })
+				Box("km").SelectedText = key;
+			Answer();
+			Assert.Equal("m=1'500.000", Values()[0]);
+		}
+
+		[Fact]
+		public void PressingAMeasuresNameFitsItToTheWholeName()
+		{
+			Control detail = Details[0];
+			Label name = Ui.Field<Label>(Ui.Field<Control>(detail, "lab1"), "labRef");
+			foreach (string press in new[] { "OnMouseDown", "OnMouseUp" })
+			{
+				typeof(Control).GetMethod(press, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(name, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+				Assert.Equal(press == "OnMouseDown" ? 112 + Ui.Field<string>(detail, "m_sCode").Length * 7 : 154, detail.Width);
+			}
+		}
+
+		[Fact]
+		public void ATopicGrownPastFifteenMeasuresAsksWhichToShowThenShowsThemOnce()
+		{
+			// a sync with the Pocket PC brought Length to 16 measures shown
+			Scalar(Mdb, "INSERT INTO measures_details SELECT cmeasure_code || 'x', cmeasure_name, 'm', ffactor, inr + 8, 0, 0, 1, 1, '', '' FROM measures_details WHERE itopic = 1");
+			using (new MessageBoxes())
+			using (new Dialogs("Settings", settings =>
+			{
+				ListView measures = (ListView)settings.Controls.Cast<Control>().Single(control => control is ListView);
+				measures.Items.Cast<ListViewItem>().Single(item => item.SubItems[1].Text == "mix").Checked = false;
+				settings.Close();
+			}))
+			using (new Dialogs("SyncForm", sync => sync.Close()))
+				Menu("miBackup");
+			Assert.Equal(15, Details.Length);
+			Assert.Equal(15, Converter.Controls.OfType<VelteZa.Detail>().Count());
 		}
 
 		[Fact]

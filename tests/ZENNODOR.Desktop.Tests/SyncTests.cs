@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace ZENNODOR.Tests
@@ -33,15 +32,6 @@ namespace ZENNODOR.Tests
 				catch (IOException)
 				{
 				}
-			}
-		}
-
-		static object Scalar(string db, string sql)
-		{
-			using (SqliteConnection conn = new SqliteConnection("Data Source=" + db))
-			{
-				conn.Open();
-				return new SqliteCommand(sql, conn).ExecuteScalar();
 			}
 		}
 
@@ -89,6 +79,8 @@ namespace ZENNODOR.Tests
 		public void PocketToHostOverwritesTheHostDatabase()
 		{
 			Scalar(Sdf, "UPDATE measures_details SET ffactor = 1609.0 WHERE cmeasure_code = 'mi'");
+			// an earlier sync's XML is still on the device: the new one is waited for
+			File.WriteAllText("/Program Files/ZENNODOR/XMLFilePocketDB.xml", "<NewDataSet>\n</NewDataSet>\n");
 
 			string[] messages = Synchronize("rbPocket_desk", sync => { });
 
@@ -151,7 +143,7 @@ namespace ZENNODOR.Tests
 		}
 	
 		[Fact]
-		public void OverwriteDBRestoresItsBackupWhenATableCannotBeEmptied()
+		public void OverwriteDBRestoresItsBackupWhenATableCannotBeEmptiedOrFilled()
 		{
 			string location = Path.Combine(Base, "iFDConvert");
 			DataSet xml = new DataSet();
@@ -167,6 +159,18 @@ namespace ZENNODOR.Tests
 				Assert.Equal(new[] { "Error Deleting Table no_such_table", "Sync Operation can not be executed." }, boxes.Texts.Skip(1));
 			}
 			Assert.Equal(47L, Scalar(Mdb, "SELECT COUNT(*) FROM measures_details"));
+			Assert.False(File.Exists(Path.Combine(location, "measuresBACKUP.mdb")));
+
+			// both tables empty, but their rows lack the columns the host tables need
+			xml.Tables[1].TableName = "measures_topics";
+			xml.WriteXml(Path.Combine(location, "XMLFilePocketDB.xml"));
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Assert.False(new LorvaVex.DBWrapper(0, location, "measures").overwriteDB());
+				Assert.Equal(new[] { "Error Filling Host Tables", "Sync Operation can not be executed." }, boxes.Texts.Skip(1));
+			}
+			Assert.Equal(47L, Scalar(Mdb, "SELECT COUNT(*) FROM measures_details"));
+			Assert.Equal(9L, Scalar(Mdb, "SELECT COUNT(*) FROM measures_topics"));
 			Assert.False(File.Exists(Path.Combine(location, "measuresBACKUP.mdb")));
 		}
 

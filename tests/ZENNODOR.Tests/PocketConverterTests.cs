@@ -215,6 +215,9 @@ namespace ZENNODOR.Tests
 		[Fact]
 		public void ClearAccuracyAndACalcWithoutValue()
 		{
+			// as in a new process: no unit's box has had the focus yet
+			CustomLabelTextBox.SelectedBox = null;
+			Ui.Click(Keypad.tbClear);
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
 				Ui.Click(Keypad.tbCalc);
@@ -314,6 +317,27 @@ namespace ZENNODOR.Tests
 		}
 
 		[Fact]
+		public void AddEditsTheUnitTappedInItsGridBeforeSaving()
+		{
+			AddCustom("Money", "EUR", "1", "USD", "0.9");
+			AddCategory add = AddUnits("Beer", "Pint", "1", "USD", "0.5");
+			DataGrid grid = Ui.Field<DataGrid>(add, "dataGrid");
+			// rename USD, change Pint, then the renamed unit again: each edit keeps to its own row and category
+			foreach (string[] edit in new[] { new[] { "1", "Litre", "0.568" }, new[] { "0", "Pint", "1.1" }, new[] { "1", "Litre", "0.57" } })
+			{
+				grid.CurrentRowIndex = int.Parse(edit[0]);
+				Ui.Click(grid);
+				Ui.Field<TextBox>(add, "txtDetail").Text = edit[1];
+				Ui.Field<TextBox>(add, "txtFactor").Text = edit[2];
+				Ui.Click(Ui.Field<Button>(add, "button1"));
+			}
+			Assert.Equal(new[] { "Pint=1.1", "Litre=0.57" }, ((DataView)grid.DataSource).Cast<DataRowView>().Select(row => row[0] + "=" + row[1]));
+			Ui.Click(Ui.Field<Button>(add, "btnOK"));
+
+			Assert.Equal(new[] { "Money:USD=0.9", "Money:EUR=1", "Beer:Litre=0.57", "Beer:Pint=1.1" }, CustomFile());
+		}
+
+		[Fact]
 		public void TheCustomCategoriesCheckBoxListsThemAndCalcConvertsInOne()
 		{
 			AddCustom("Money", "EUR", "1", "USD", "0.9");
@@ -339,6 +363,14 @@ namespace ZENNODOR.Tests
 			Ui.Focus(factor);
 			factor.Text = "0.8";
 			Ui.Raise(factor, "OnLostFocus");
+			// the factor was changed: a unit renamed to another one's name is still refused
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Ui.Field<TextBox>(edit, "txtDetail").Text = "EUR";
+				Ui.Click(Ui.Field<Button>(edit, "btnSave"));
+				Assert.Equal("This measure unit already exists.", boxes.All);
+			}
+			Ui.Field<TextBox>(edit, "txtDetail").Text = "USD";
 			Ui.Click(Ui.Field<Button>(edit, "btnSave"));
 			Ui.Click(Ui.Field<Button>(edit, "btnOK"));
 
@@ -359,6 +391,11 @@ namespace ZENNODOR.Tests
 
 			DeleteCategory delete = Open<DeleteCategory>("menuDelete");
 			TreeView tree = Ui.Field<TreeView>(delete, "treeView");
+			// Undo leaves no category chosen: deleting one does nothing
+			tree.SelectedNode = tree.Nodes[1];
+			Ui.Click(Ui.Field<Button>(delete, "btnUndo"));
+			Ui.Click(Ui.Field<Button>(delete, "btnDelCategory"));
+			Assert.Equal(2, tree.Nodes.Count);
 			tree.SelectedNode = tree.Nodes[0];
 			Ui.Click(Ui.Field<Button>(delete, "btnDelCategory"));
 			Ui.Click(Ui.Field<Button>(delete, "btnOK"));

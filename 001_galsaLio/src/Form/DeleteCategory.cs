@@ -337,6 +337,7 @@ namespace galsaLio
 			arrCurrentTreeContent.Clear();
 			myLoader.readCustomFile(arrCurrentTreeContent);
 			treeView.Refresh();
+			IsChecked = false;
 		}
 
 		private void btnOK_Click(object sender, System.EventArgs e)

@@ -477,6 +477,7 @@ namespace VelteZa
                 set.ShowDialog();
                 set.Dispose();
                 RefreshFields(iTopic_id);
+                return;
             }
             int iDetails = DBCE.GetCountFromTable("measures_details", "itopic = " + iTopic_id.ToString() + " AND iview = 1");
 

@@ -115,11 +115,11 @@ namespace LorvaVex
 							return false;
 						}
 					}
-					FillHostTables();
+					if(!FillHostTables())throw new Exception("Error Filling Host Tables");
 					string SQL="INSERT INTO measures_details SELECT * FROM Pocket_measures_details";
-					ExecuteSQL(SQL);
+					if(!ExecuteSQL(SQL))throw new Exception("Error Filling Host Tables");
 					SQL="INSERT INTO measures_topics SELECT * FROM Pocket_measures_topics";
-					ExecuteSQL(SQL);
+					if(!ExecuteSQL(SQL))throw new Exception("Error Filling Host Tables");
 					
 					File.Delete(m_sLocation+"\\"+m_sDBName+"BACKUP.mdb");
                     Cursor.Current = Cursors.Default;
@@ -189,6 +189,7 @@ namespace LorvaVex
 						OleDAdapter.InsertCommand=getInsertCommand(dbTableNames[p]);
 						OleDAdapter.Update(ds);
 					}														
+					return true;
 				}
 				catch(Exception ex){
 					MessageBox.Show(ex.Message,"FillHostTables");	

@@ -340,7 +340,7 @@ namespace galsaLio
 				for(int f=0; f<arrCustomCategory.Count; f++)
 				{
 					curr = ((CustomCategory)arrCustomCategory[f]).Detail;
-					if(curr == selectedDetail)
+					if(curr == selectedDetail && ((CustomCategory)arrCustomCategory[f]).Name == txtName.Text)
 					{
 						currentRecordIndex=f;
 						break;
@@ -494,6 +494,7 @@ namespace galsaLio
 							dr[1] = this.txtFactor.Text;
 							dt.Rows.RemoveAt(currentRowIndex);
 							dt.Rows.InsertAt(dr, currentRowIndex);
+							arrCurrentDetails[currentRowIndex] = this.txtDetail.Text;
 							DataView view = new DataView(dt);
 							this.dataGrid.DataSource=view;
 							AddNewCategory();

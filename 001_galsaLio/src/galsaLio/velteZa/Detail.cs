@@ -127,8 +127,8 @@ namespace VelteZa
 
         private void InitializeEvents()
         {
-            lab1.MouseDown += new MouseEventHandler(this.ScrollLabel_MouseDown);
-            lab1.MouseUp += new MouseEventHandler(this.ScrollLabel_MouseUp);
+            lab1.labRef.MouseDown += new MouseEventHandler(this.ScrollLabel_MouseDown);
+            lab1.labRef.MouseUp += new MouseEventHandler(this.ScrollLabel_MouseUp);
         }
 
         #endregion
@@ -139,7 +139,9 @@ namespace VelteZa
        private void textBox1_TextChanged(object sender, EventArgs e)
         {
             string aux = this.txtBox.Text;
+            int caret = this.txtBox.SelectionStart;
             sTxtValue = this.txtBox.Text;
+            this.txtBox.SelectionStart = caret;
         }
         #endregion
        #region Images utility methodes

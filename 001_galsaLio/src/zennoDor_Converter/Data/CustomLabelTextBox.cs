@@ -33,8 +33,8 @@ namespace galsaLio
         public   event CodeChange OnCodeChange;
         public CustomLabelTextBox(int measureID, string measureCode)
         {
-            SetInfo(measureID, measureCode);
             InitializeComponents();
+            SetInfo(measureID, measureCode);
         }
         #region for noGIS functions
         protected override void Dispose(bool disposing)
@@ -93,7 +93,7 @@ namespace galsaLio
         private void TextBox_TextChanged(object sender, EventArgs e)
         {
 
-           SelectedBox.BackColor = Color.Orange;                   // ставим оранжевый цвет колбаске
+           if (SelectedBox != null) SelectedBox.BackColor = Color.Orange; // ставим оранжевый цвет колбаске
            TextBox.BackColor = Color.White;                        // позадник textBox белый
            // если текущее поле выбора - одно из полей задачи насчета систем счисления
            if (lastCode == "Bin" || lastCode == "Oct" || lastCode == "Dec" || lastCode == "Hex")

@@ -233,7 +233,7 @@ namespace galsaLio
 			Controls.Add(tbClear);                                                      // добавляем кнопку на форму
 			Controls.Add(tbCalc);														// добавляем кнопку на форму
 			BackColor = Color.Gray;
-			Size = new Size(3*CustomKBD.btnWidth + 2*CustomKBD.space, 
+			Size = new Size(CustomKBD.Indent + 3*CustomKBD.btnWidth + 2*CustomKBD.space, 
 							4*CustomKBD.btnHeight + 3*CustomKBD.space);	 
 		}		
         #endregion

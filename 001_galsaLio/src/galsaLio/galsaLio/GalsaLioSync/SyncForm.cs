@@ -475,7 +475,7 @@ namespace LorvaVex
 				dsPocketDB = new DataSet ();
 
 				// Delete the Database-File on Pocket
-				m_connector.DeleteFILE(Location+"\\"+dbDesc.XMLFilePocketDB);
+				m_connector.DeleteFILE(dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB);
 
 				// Copy the Updater to Pocket
 				m_connector.CopyFileToDevice(Location+"\\"+"PocketUpdater.exe",dbDesc.PocketDest+"\\"+"PocketUpdater.exe");
