@@ -35,15 +35,18 @@ namespace ZENNODOR.Tests
 				// the mouse lands on the label that fills the control
 				Label label = scrollLabel.Controls.OfType<Label>().Single();
 
+				// a click shows the last segment
+				Drag(label, 100, 100);
+				Assert.Equal("123456789 km", scrollLabel.LabelText);
 				Drag(label, 150, 50);
 				Assert.Equal("234'567'890.", scrollLabel.LabelText);
 				Drag(label, 150, 50);
 				Assert.Equal("1'234'567'89", scrollLabel.LabelText);
 				Drag(label, 50, 150);
 				Assert.Equal("0.123456789 ", scrollLabel.LabelText);
-				// past the end the whole value shows again
+				// past the end the last segment shows again
 				Drag(label, 50, 150);
-				Assert.Equal("1'234'567'890.123456789 km", scrollLabel.LabelText);
+				Assert.Equal("123456789 km", scrollLabel.LabelText);
 			}
 		}
 	}

@@ -34,7 +34,7 @@ namespace CalvaVan {
         }
 
         private bool ChangeText() {
-            if (start+len < val.Length) { 
+            if (start >= 0 && start+len <= val.Length) { 
                 ScrolledText=val.Substring(start,len);
                 if (ScrolledText == IsScrolled) {
                     return false;
@@ -109,6 +109,7 @@ namespace CalvaVan {
                         if (start < 0) {
                             start=0;
                         }
+                        ChangeText();
                         MoveIndicator("+", true);
                     }
                     else {
