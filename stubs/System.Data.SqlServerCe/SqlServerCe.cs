@@ -1,6 +1,7 @@
 // Stand-in for System.Data.SqlServerCe (SQL Server CE runs on Windows CE only).
 // Only the members the suite calls; each hands on to SQLite through Mono.Data.Sqlite.
 // The .sdf file is a SQLite database; SQLite's errors come out as SqlCeException.
+// As SQL Server CE does, an open connection holds its .sdf: nothing may write over the file then.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,11 +20,14 @@ namespace System.Data.SqlServerCe
 	public class SqlCeConnection
 	{
 		internal SqliteConnection Inner;
+		string file;
+		FileStream held;
 
 		public SqlCeConnection(string connectionString)
 		{
+			file = RealPath(connectionString);
 			// SQL Server CE opens only an existing database file
-			Inner = new SqliteConnection("Data Source=" + RealPath(connectionString) + ";FailIfMissing=True");
+			Inner = new SqliteConnection("Data Source=" + file + ";FailIfMissing=True");
 		}
 
 		// takes "Data Source=" out of the connection string; SQLite does not see Mono's IOMAP
@@ -48,6 +52,7 @@ namespace System.Data.SqlServerCe
 			try
 			{
 				Inner.Open();
+				held = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
 			}
 			catch (SqliteException e)
 			{
@@ -58,6 +63,9 @@ namespace System.Data.SqlServerCe
 		public void Close()
 		{
 			Inner.Close();
+			if (held != null)
+				held.Close();
+			held = null;
 		}
 	}
 

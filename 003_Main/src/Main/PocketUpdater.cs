@@ -186,6 +186,7 @@ namespace PocketUpdater
 
 		private static bool overwriteDB(string dbName)
 		{
+			SqlCeConnection Conn = null;
 			try
 			{
 				// backing up database file in error the database file is corrupt
@@ -209,7 +210,7 @@ namespace PocketUpdater
 				//create a new Adapter
 				SqlCeDataAdapter adapter = new SqlCeDataAdapter();
 				//create a new Connection
-				SqlCeConnection Conn = new SqlCeConnection(Globals.strConn(dbName));
+				Conn = new SqlCeConnection(Globals.strConn(dbName));
 
 				string[] selStr = Globals.dbTableNames(dbName);
 
@@ -297,6 +298,8 @@ namespace PocketUpdater
 			{
 				MessageBox.Show(ex.Message, "overwriteDB");
 				MessageBox.Show("Database not successfully synchronized. Please close all applications that might use the database file and run Sync process again.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1); 
+				if (Conn != null)
+					Conn.Close();
 				File.Copy(Globals.strDbFileBACKUP(dbName), Globals.DbFileName(dbName), true);
 				File.Delete(Globals.strDbFileBACKUP(dbName));
 				Cursor.Current = Cursors.Default;
