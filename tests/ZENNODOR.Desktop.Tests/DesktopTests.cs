@@ -192,7 +192,8 @@ namespace ZENNODOR.Tests
 			using (new Dialogs("SyncForm", sync => sync.Close()))
 				Menu("miBackup");
 			Assert.Equal(15, Details.Length);
-			Assert.Equal(15, Converter.Controls.OfType<VelteZa.Detail>().Count());
+			// the bundle loads the converter from its install folder, so its Detail may not be this build's type
+			Assert.Equal(15, Converter.Controls.Cast<Control>().Count(control => control.GetType().FullName == "VelteZa.Detail"));
 		}
 
 		[Fact]
