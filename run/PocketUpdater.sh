@@ -9,4 +9,4 @@ if [ ! -f "$sdf" ]; then
 	sqlite3 "$sdf" < "$here/data/measures.sql"
 fi
 cd /
-MONO_IOMAP=all exec mono "$here/003_Main/src/Main/bin/Debug/net48/PocketUpdater.exe" "$@"
+MONO_IOMAP=all exec mono "$here/PocketUpdater/src/PocketUpdater/bin/Debug/net48/PocketUpdater.exe" "$@"

@@ -11,13 +11,13 @@ src=$(cd "$(dirname "$0")/.." && pwd)
 base=$(mkdir -p "${1:-$HOME/ZENNODOR}" && cd "${1:-$HOME/ZENNODOR}" && pwd)
 out=bin/Debug/net48
 mkdir -p "$base/iFDConvert" "$base/Languages" "$base/zennoDor" "/Program Files/ZENNODOR/GalsaLio"
-cp "$src/001_galsaLio/src/GalsaLio.NET/$out/"{galsaLio.exe,OpenNETCF.Desktop.Communication.dll} \
-	"$src/001_galsaLio/src/ConvRes/$out/ConvRes.dll" "$src/003_Main/src/Main/$out/PocketUpdater.exe" "$base/iFDConvert/"
-cp "$src/001_galsaLio/src/Languages/"lng*/$out/lng*.dll "$base/Languages/"
-[ -f "$base/Languages/language.xml" ] || cp "$src/001_galsaLio/src/Languages/language.xml" "$base/Languages/"
-cp "$src/001_galsaLio/src/zennoDor.Container/$out/zennoDor.exe" "$base/zennoDor/"
+cp "$src/galsaLio/src/GalsaLio.NET/$out/"{galsaLio.exe,OpenNETCF.Desktop.Communication.dll} \
+	"$src/galsaLio/src/ConvRes/$out/ConvRes.dll" "$src/PocketUpdater/src/PocketUpdater/$out/PocketUpdater.exe" "$base/iFDConvert/"
+cp "$src/galsaLio/src/Languages/"lng*/$out/lng*.dll "$base/Languages/"
+[ -f "$base/Languages/language.xml" ] || cp "$src/galsaLio/src/Languages/language.xml" "$base/Languages/"
+cp "$src/galsaLio/src/zennoDor.Container/$out/zennoDor.exe" "$base/zennoDor/"
 [ -f "$base/iFDConvert/measures.mdb" ] || cat "$src/data/measures.sql" "$src/data/desktop.sql" | sqlite3 "$base/iFDConvert/measures.mdb"
-cp "$src/003_Main/src/Main/$out/System.Data.SqlServerCe.dll" "/Program Files/ZENNODOR/"
+cp "$src/PocketUpdater/src/PocketUpdater/$out/System.Data.SqlServerCe.dll" "/Program Files/ZENNODOR/"
 [ -f "/Program Files/ZENNODOR/GalsaLio/measures.sdf" ] || sqlite3 "/Program Files/ZENNODOR/GalsaLio/measures.sdf" < "$src/data/measures.sql"
 csharp -e "var apps = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\IFDAPPS\");
 apps.CreateSubKey(\"GalsaLio\").SetValue(\"Path\", @\"$base\\iFDConvert\\galsaLio.exe\");
