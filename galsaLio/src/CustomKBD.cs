@@ -245,7 +245,7 @@ namespace galsaLio
         #region Performance
         private void dotIsClicked()                                      // точку нажали или нет
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			for (int i = 0; i < inputBox.Text.Length; i++)
 			{
 				if (inputBox.Text[i].ToString() == "." || inputBox.Text[i].ToString() == ",") 
@@ -258,7 +258,7 @@ namespace galsaLio
 		}
         private void tbZero_Click(object sender, EventArgs e)                // нажали на 0
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			if (CustomLabelTextBox.TextBoxGotFocus)
 			{
 				 ZeroIsClicked = true;
@@ -280,7 +280,7 @@ namespace galsaLio
 		}
 		private void tbDot_Click(object sender, EventArgs e)                // нажали на DOT
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			if (CustomLabelTextBox.TextBoxGotFocus)
 			{
 				DotIsClicked = true;
@@ -314,7 +314,7 @@ namespace galsaLio
 		}
 		private void tbBack_Click(object sender, EventArgs e)                // нажали на стрелку BACK
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			if (CustomLabelTextBox.TextBoxGotFocus)
 				if (inputBox.SelectionLength > 0) 								 // если выделенный текст был в TextBox, он пропадает!
 					inputBox.SelectedText = "";
@@ -329,7 +329,7 @@ namespace galsaLio
 		}
 		private void tb_Click(object sender, EventArgs e)                    // нажали на 1-е, 2-е, 3-е колонки
 		{ 
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			if (CustomLabelTextBox.TextBoxGotFocus && inputBox != null)       // если установлен флаг, то есть на пункт TextBox done на клавиатуре
 			{
 				dotIsClicked();                                              // проверяем нажатие точки для того,
@@ -379,7 +379,7 @@ namespace galsaLio
         #region Events
         private void tb_GotFocus(object sender, EventArgs e)                           // для кнопок невозможно GotFocus
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 		}
         #endregion
     }

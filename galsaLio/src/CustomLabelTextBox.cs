@@ -24,7 +24,7 @@ namespace galsaLio
 		public static int Count = 0;                              // кол-во CustomLabelTextBox              
 		public static int lastID = 0;                             // последний заполенный элемент
         public static string lastCode = ""; 
-        public static bool chechGotFocus = false;
+        public static bool checkGotFocus = false;
         int gHeight    = 18;                                      // высота элемента
 		int gSpace     = 3;                                       // отступ между TextBox и LabelBox
 		int gTextWidth = 130;                                     // длина элемента
@@ -158,7 +158,7 @@ namespace galsaLio
 
 		private void TextBox_GotFocus(object sender, EventArgs e)				 
 		{
-			chechGotFocus  = true;
+			checkGotFocus  = true;
 			TextBoxGotFocus = true;                                              // факт нажатия textBox с пом. стилуса           
 			lastID = ID;                                                         // запоминание последнего записанного измерения
 			lastCode = Code;
@@ -166,7 +166,7 @@ namespace galsaLio
             SelectedBox = (TextBoxEx)sender;
             OnCodeChange(sender, e);
         }	
-        public TextBoxEx GetSelectetBox()
+        public TextBoxEx GetSelectedBox()
         {
             return SelectedBox;
             

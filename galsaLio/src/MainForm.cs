@@ -948,7 +948,7 @@ namespace galsaLio
 			if(Registry.REGISTERED)
 			{
 				CustomLabelTextBox.IsCalcClicked	= true;
-				CustomLabelTextBox.chechGotFocus	= false;
+				CustomLabelTextBox.checkGotFocus	= false;
 				CustomLabelTextBox.IsCalcClicked	= true;
 				CustomLabelTextBox.IsClearClicked	= false;
 
@@ -1427,7 +1427,7 @@ namespace galsaLio
 
 		public void btnClear_Click(object sender, System.EventArgs e)
 		{
-			CustomLabelTextBox.chechGotFocus = false;
+			CustomLabelTextBox.checkGotFocus = false;
 			CustomLabelTextBox.IsClearClicked = true;
 
 			for(int i=0; i<PanelMeasures.Controls.Count; i++)

@@ -87,7 +87,7 @@ namespace VelteZa
         private String mBoxText18 = "The maximal lenght for new abbreviation's name can not exceed 15 symbols";
         private String mBox3 = "You cannot edit Category 'Temperature'.";
         private bool rowChanged = false;
-        private bool newCatToBeInseted = false;
+        private bool newCatToBeInserted = false;
         private bool addCategory = false;
         private bool delCategory = false;
         private bool editCategory = false;
@@ -108,8 +108,8 @@ namespace VelteZa
             ChangeLanguage();
 
             RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
-            String folderPath = tmpSS1.Replace("\\galsaLio.exe", "");
+            string exePath = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            String folderPath = exePath.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@","");
 
             oledbString += "\\measures.mdb;Jet OLEDB:Engine Type=5;Provider=\"Microsoft.Jet.OLEDB.4.0\";Jet OLEDB:System database=;Jet OLEDB:SFP=False;persist security info=False;Extended Properties=;Mode=Share Deny None;Jet OLEDB:Encrypt Database=False;Jet OLEDB:Create System Database=False;Jet OLEDB:Don't Copy Locale on Compact=False;Jet OLEDB:Compact Without Replica Repair=False;User ID=Admin;Jet OLEDB:Global Bulk Transactions=1";
@@ -133,8 +133,8 @@ namespace VelteZa
         {
             InitializeComponent();
             RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string tmpSS1 = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
-            String folderPath = tmpSS1.Replace("\\galsaLio.exe", "");
+            string exePath = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            String folderPath = exePath.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@", "");
 
             oledbString += "\\measures.mdb;Jet OLEDB:Engine Type=5;Provider=\"Microsoft.Jet.OLEDB.4.0\";Jet OLEDB:System database=;Jet OLEDB:SFP=False;persist security info=False;Extended Properties=;Mode=Share Deny None;Jet OLEDB:Encrypt Database=False;Jet OLEDB:Create System Database=False;Jet OLEDB:Don't Copy Locale on Compact=False;Jet OLEDB:Compact Without Replica Repair=False;User ID=Admin;Jet OLEDB:Global Bulk Transactions=1";
@@ -151,7 +151,7 @@ namespace VelteZa
 
             if (!delete)
             {
-                this.newCatToBeInseted = true;
+                this.newCatToBeInserted = true;
                 this.addCategory = true;
                 this.ChangeLanguage();
                 this.tbCategory.Visible = true;
@@ -547,7 +547,7 @@ namespace VelteZa
         private void tbAndGridInit()
         {
             if (tbAbbreviation.Text != "")
-                upadteDB();
+                updateDB();
             int indikator = 0;
             if (this.delCategory || this.editCategory)
                 indikator = (int)((DataRowView)cbCategory.Items[cbCategory.SelectedIndex])["itopic_id"];
@@ -597,9 +597,9 @@ namespace VelteZa
                 myDataGrid.DataSource = ds.Tables[Table];
                 return ds.Tables[Table];
             }
-            catch (Exception eggp)
+            catch (Exception ex)
             {
-                MessageBox.Show(eggp.Message, "gridPopulate");
+                MessageBox.Show(ex.Message, "gridPopulate");
                 return ds.Tables[Table];
             }
         }
@@ -657,7 +657,7 @@ namespace VelteZa
 
         private void butUpdate_Click()
         {
-            if (this.newCatToBeInseted)
+            if (this.newCatToBeInserted)
                 return;
             DataView pog = dt.DefaultView;
 
@@ -746,7 +746,7 @@ namespace VelteZa
                 }
                 else
                 {
-                    upadteDB();
+                    updateDB();
 
                     if (dt.Rows.Count == 0)
                     {
@@ -769,9 +769,9 @@ namespace VelteZa
                     tbExistingParam.Enabled = true;
                 }
             }
-            catch (Exception ex7777)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex7777.Message);
+                MessageBox.Show(ex.Message);
                 MessageBox.Show("butNewParam_Click");
             }
         }
@@ -902,9 +902,9 @@ namespace VelteZa
                             da.DeleteCommand.Parameters.Add(new OleDbParameter("@name", Convert.ToString(dataGrid1[dataGrid1.CurrentRowIndex, 0])));
                             da.DeleteCommand.ExecuteNonQuery();
                         }
-                        catch (Exception ex211)
+                        catch (Exception ex)
                         {
-                            MessageBox.Show(ex211.Message);
+                            MessageBox.Show(ex.Message);
                         }
                         finally
                         {
@@ -1006,10 +1006,10 @@ namespace VelteZa
 
         private void dataGrid1_CurrentCellChanged(object sender, System.EventArgs e)
         {
-            upadteDB();
+            updateDB();
         }
 
-        private void upadteDB()
+        private void updateDB()
         {
             try
             {
@@ -1030,7 +1030,7 @@ namespace VelteZa
                         rowChanged = false;
                         return;
                     }
-                    string kommand3;
+                    string updateCommand;
                     if ((ID[0] != string.Empty) && textBoxValidate() && isTextChanged() && pogled[prevRowIndex]["isSysRecord"].ToString() != "1" && pogled[prevRowIndex]["isBaseVal"].ToString() != "1")
                     {
 						if (isParameterExistingByUpdate(tbExistingParam.Text, tbAbbreviation.Text, ID[1]))
@@ -1041,11 +1041,11 @@ namespace VelteZa
                         }
                         ID[0] = pogled[prevRowIndex]["itopic"].ToString();
                         ID[1] = pogled[prevRowIndex]["inr"].ToString();
-                        kommand3 = "UPDATE measures_details SET ffactor = '" + this.tbCoef.Text.Replace(",", ".") + "', cmeasure_code = ?, cmeasure_name = ? WHERE itopic = " + ID[0] + " and inr = "+ ID[1] + "";
+                        updateCommand = "UPDATE measures_details SET ffactor = '" + this.tbCoef.Text.Replace(",", ".") + "', cmeasure_code = ?, cmeasure_name = ? WHERE itopic = " + ID[0] + " and inr = "+ ID[1] + "";
                         try
                         {
                             oledbconn.Open();
-                            da.UpdateCommand = new OleDbCommand(kommand3, oledbconn);
+                            da.UpdateCommand = new OleDbCommand(updateCommand, oledbconn);
                             da.UpdateCommand.Parameters.Add(new OleDbParameter("@code", this.tbAbbreviation.Text));
                             da.UpdateCommand.Parameters.Add(new OleDbParameter("@name", this.tbExistingParam.Text));
                             da.UpdateCommand.ExecuteNonQuery();
@@ -1074,9 +1074,9 @@ namespace VelteZa
                     this.currCellFlag = false;
                 }
             }
-            catch (Exception ex111)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex111.Message, "UpdateDB()");
+                MessageBox.Show(ex.Message, "UpdateDB()");
             }
         }
 
@@ -1166,7 +1166,7 @@ namespace VelteZa
 
         private void AddNewCategory_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            upadteDB();
+            updateDB();
         }
 
         private bool isTopicExisting(string str)
@@ -1229,7 +1229,7 @@ namespace VelteZa
                 tbAndGridInit();
                 this.butAdd.Text = butAdd_NewCat;
                 tbEnable();
-                newCatToBeInseted = false;
+                newCatToBeInserted = false;
             }
             catch (Exception ex2)
             {
@@ -1262,9 +1262,9 @@ namespace VelteZa
                     return true;
                 return false;
             }
-            catch (Exception ex4777)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex4777.Message);
+                MessageBox.Show(ex.Message);
                 return true;
             }
             finally
@@ -1280,8 +1280,8 @@ namespace VelteZa
                 MessageBox.Show(mBoxText14, mBoxWarning, MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1);
             else
             {
-                string tmpStr1111 = ((DataRowView)cbCategory.Items[cbCategory.SelectedIndex])["ctopic_name"].ToString();
-                if (MessageBox.Show(mBoxText15 + tmpStr1111 + mBoxText15_1 + "?", mBoxQuestion, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
+                string categoryName = ((DataRowView)cbCategory.Items[cbCategory.SelectedIndex])["ctopic_name"].ToString();
+                if (MessageBox.Show(mBoxText15 + categoryName + mBoxText15_1 + "?", mBoxQuestion, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
                 {
                     try
                     {
@@ -1295,9 +1295,9 @@ namespace VelteZa
                         oledbconn.Close();
                         DBCE.FillTopicsComboBox(cbCategory);
                     }
-                    catch (Exception ex4c)
+                    catch (Exception ex)
                     {
-                        MessageBox.Show(ex4c.Message);
+                        MessageBox.Show(ex.Message);
                     }
                     finally
                     {
@@ -1401,9 +1401,9 @@ namespace VelteZa
                             da.DeleteCommand.Parameters.Add(new OleDbParameter("@name", Convert.ToString(dataGrid1[dataGrid1.CurrentRowIndex, 0])));
                             da.DeleteCommand.ExecuteNonQuery();
                         }
-                        catch (Exception ex211)
+                        catch (Exception ex)
                         {
-                            MessageBox.Show(ex211.Message);
+                            MessageBox.Show(ex.Message);
                         }
                         finally
                         {

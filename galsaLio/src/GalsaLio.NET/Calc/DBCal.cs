@@ -207,7 +207,7 @@ namespace Calc
 
 		public void ConvertValue(Detail[] arrDetails, 
 			string sCode,
-			int topivNr,
+			int topicNr,
 			double dcBaseValue, 
 			int nDecimals,
 			bool addNulls)
@@ -222,7 +222,7 @@ namespace Calc
 				" ffactor, cmeasure_code, cmeasure_to, isSysRecord, tempFormula FROM " +
 				" measures_details WHERE " +
 				" cmeasure_code = '" + sCode.Replace("'", "''") + "'" +
-				" AND itopic = " + topivNr + " ";
+				" AND itopic = " + topicNr + " ";
 
 			try
 			{
@@ -282,7 +282,7 @@ namespace Calc
 					" FROM" +
 					" measures_details " +
 					" WHERE cmeasure_to = '" + sCode.Replace("'", "''") + "'"  + 
-					" AND itopic = " + topivNr + 
+					" AND itopic = " + topicNr + 
 					" AND iview = 1 "		+
 					" ORDER BY inr";
 

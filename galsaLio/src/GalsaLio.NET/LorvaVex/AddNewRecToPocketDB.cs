@@ -39,7 +39,7 @@ namespace LorvaVex
 					return;
 				do
 				{
-				}while(!m_connector.ExhistsXML(dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB));
+				}while(!m_connector.ExistsXML(dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB));
 
 				m_connector.CopyFileFromDevice(Location+"\\" + dbDesc.XMLFilePocketDB,
 					                               dbDesc.PocketDest + "\\" + dbDesc.XMLFilePocketDB);

@@ -85,7 +85,7 @@ namespace LorvaVex
 		}
 
 		// the XML is there once the device has written it: it exists and its length stays the same a moment
-		public bool ExhistsXML(string remoteFile)
+		public bool ExistsXML(string remoteFile)
 		{
 			if (!m_rapi.DeviceFileExists(remoteFile))
 				return false;

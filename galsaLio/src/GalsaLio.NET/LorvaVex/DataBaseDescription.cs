@@ -24,7 +24,7 @@ namespace LorvaVex
 			return new string[] {m_sDBName + "_details", m_sDBName + "_topics"};
 		}
 
-		public string[] dbEmtyTableNames()
+		public string[] dbEmptyTableNames()
 		{
 			return new string[] {"Pocket_" + m_sDBName + "_details", "Pocket_" + m_sDBName + "_topics"};
 		}

@@ -485,7 +485,7 @@ namespace LorvaVex
 				// Wait to create the XML File on Pocket
 				do
 				{}
-				while (!m_connector.ExhistsXML(dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
+				while (!m_connector.ExistsXML(dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
 				do
 				{}
 				while (!m_connector.CopyFileFromDevice(Location+"\\"+dbDesc.XMLFilePocketDB,dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
@@ -556,7 +556,7 @@ namespace LorvaVex
 				// Wait to Create the XML File on Pocket
 				do
 				{}
-				while (!m_connector.ExhistsXML(dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
+				while (!m_connector.ExistsXML(dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
 				do
 				{}
 				while (!m_connector.CopyFileFromDevice(Location+"\\"+dbDesc.XMLFilePocketDB,dbDesc.PocketDest+"\\"+dbDesc.XMLFilePocketDB));
@@ -584,11 +584,11 @@ namespace LorvaVex
 			try
 			{
 				string[] tbls = dbDesc.dbTableNames();
-				string[] emtyTbl = dbDesc.dbEmtyTableNames();
+				string[] emptyTbl = dbDesc.dbEmptyTableNames();
 			
 				// fill cross-referencing records from both dbs to table_dif			
-				dbWrapper.InsertIntoTablesDifferences(tbls[0],emtyTbl[0],tbls[1],emtyTbl[1]);
-				dbWrapper.InsertIntoTablesDifferences(emtyTbl[0],tbls[0],emtyTbl[1],tbls[1]);
+				dbWrapper.InsertIntoTablesDifferences(tbls[0],emptyTbl[0],tbls[1],emptyTbl[1]);
+				dbWrapper.InsertIntoTablesDifferences(emptyTbl[0],tbls[0],emptyTbl[1],tbls[1]);
 				DataSet dsTables = dbWrapper.DSPopulate();
 				if (dsTables.Tables.Count ==1)
 				{
@@ -627,11 +627,11 @@ namespace LorvaVex
 					if (dtTable.Rows[i]["TARGET"].ToString() == ToHostDB)
 					{
 						tb1 = dbDesc.dbTableNames();
-						tb2 = dbDesc.dbEmtyTableNames();
+						tb2 = dbDesc.dbEmptyTableNames();
 					}
 					else if (dtTable.Rows[i]["TARGET"].ToString() == ToPocketDB)
 					{
-						tb1 = dbDesc.dbEmtyTableNames();
+						tb1 = dbDesc.dbEmptyTableNames();
 						tb2 = dbDesc.dbTableNames();
 					}
 					else
@@ -639,7 +639,7 @@ namespace LorvaVex
 					
 					string pKey = dbDesc.PrimaryKey(tb1[0]);
 					string key = this.dataGrid1[i,0].ToString();
-					dbWrapper.OverwrireToDB(tb1[0],tb2[0],pKey,key);
+					dbWrapper.OverwriteToDB(tb1[0],tb2[0],pKey,key);
 				}
 				DataGridPopulate();
 				dbWrapper.createXMLPocketDB("Pocket");

@@ -60,7 +60,7 @@ namespace LorvaVex
 				if(m_iDBType==0){
 					string[] dbTableNames=new string[0];
 					if(Target=="Host")dbTableNames=dbDescr.dbTableNames();
-					if(Target=="Pocket")dbTableNames=dbDescr.dbEmtyTableNames();
+					if(Target=="Pocket")dbTableNames=dbDescr.dbEmptyTableNames();
 					string sSelect="Select * from ";
 					string[] alist=dbDescr.dbTableNames();
 					for(int i=0;i<dbTableNames.Length;i++){		
@@ -168,7 +168,7 @@ namespace LorvaVex
                     Cursor.Current = Cursors.WaitCursor;
                     DataSet dsVals = new DataSet();
 					dsVals.ReadXml(m_sLocation +"\\"+dbDescr.XMLFilePocketDB);
-					string[] dbTableNames=dbDescr.dbEmtyTableNames();
+					string[] dbTableNames=dbDescr.dbEmptyTableNames();
 					for(int i=0;i<dsVals.Tables.Count;i++){
 						if(!DeleteAllFromTbl(dbTableNames[i],m_sDBName)){			
 							MessageBox.Show("Error Deleting Table "+dbTableNames[i],"overwriteDB");	
@@ -235,7 +235,7 @@ namespace LorvaVex
 					m_OleDataReader=m_OleCmd.ExecuteReader();
 					/*Copy the new difference to the table*/
 					while(m_OleDataReader.Read()){
-						if(!TopicExhisting(m_OleDataReader["itopic"].ToString(),tableTopicsNameTO,tableTopicsNameFROM))return false;
+						if(!TopicExisting(m_OleDataReader["itopic"].ToString(),tableTopicsNameTO,tableTopicsNameFROM))return false;
 						SQL="INSERT INTO "+tableDetailsNameTO+" SELECT * "+
 							" FROM "+tableDetailsNameFROM+" AS B " +
 							" WHERE B.cmeasure_code = ?";
@@ -254,7 +254,7 @@ namespace LorvaVex
 			return false;
 		}//end function InsertIntoTablesDifferences
 		
-		private bool TopicExhisting(string topicNR,string tableTopicsNameTO,string tableTopicsNameFROM)
+		private bool TopicExisting(string topicNR,string tableTopicsNameTO,string tableTopicsNameFROM)
 		{
 			if(m_iDBType==0){
 				OleDbConnection OleConnISTE=new OleDbConnection();
@@ -306,9 +306,9 @@ namespace LorvaVex
 			}
 			return false;
 		}
-		public bool OverwrireToDB(string TableTO,string TableFROM,string PrimaryKeyColName,string PimaryKeyValue)
+		public bool OverwriteToDB(string TableTO,string TableFROM,string PrimaryKeyColName,string PrimaryKeyValue)
 		{
-			string keyValue=PimaryKeyValue ?? string.Empty;
+			string keyValue=PrimaryKeyValue ?? string.Empty;
 			/*Delete Existing Row*/
 			string SQL="DELETE FROM "+TableTO+" WHERE "+PrimaryKeyColName+" = ?";
 			if(!ExecuteSQL(SQL,new OleDbParameter("keyValue",keyValue)))return false;
