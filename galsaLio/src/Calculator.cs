@@ -12,8 +12,6 @@ namespace galsaLio
 		{
 			ArrayList dtRes = new ArrayList();
 
-			DataTable dt = new DataTable("Result");
-
 			double Res = 0;
 
 			for (int i = 0; i < arrCustomFactorList.Count; i++)

@@ -300,7 +300,6 @@ namespace galsaLio
 				
 				if(!listBox2.Items.Contains(((listBox1.SelectedItem).ToString())))
 				{
-					int listBoxCount=listBox2.Items.Count+1;					
 					count++;
 					
 					listBox2.Items.Add(tmpString);

@@ -112,7 +112,7 @@ namespace galsaLio
 			vScrollBar = new VScrollBar();
 
 			vScrollBar.Location = new Point(223, 95);
-			vScrollBar.Size = new Size(16, 174);
+			vScrollBar.Size = new Size(16, SB_HEIGHT_NOSIP);
 			vScrollBar.ValueChanged += new EventHandler(vScrollBar_ValueChanged);
 			
 				
@@ -713,7 +713,6 @@ namespace galsaLio
 				int h			= 18;
 				int totalCount	= 0;
 				int cnt			= 0;
-				int myTop		= 0;
 
 				PanelMeasures.Controls.Clear();
 

@@ -81,8 +81,6 @@ namespace VelteZa
             string Path = rk.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
             string LocPath = Path.Replace(@"\iFDConvert\galsaLio.exe", "");
 
-            string LocationLanguagesPath = LocPath + @"\Languages";
-
             Init();
 
             registry = new reg_test.zennodor_reg("GalsaLio", "BN1", "CN4", LocPath);

@@ -138,7 +138,6 @@ namespace VelteZa
         }
        private void textBox1_TextChanged(object sender, EventArgs e)
         {
-            string aux = this.txtBox.Text;
             int caret = this.txtBox.SelectionStart;
             sTxtValue = this.txtBox.Text;
             this.txtBox.SelectionStart = caret;

@@ -62,7 +62,7 @@ namespace VelteZa
 				// Load button images from the embedded resources
                 try
                 { 
-				    Image = (System.Drawing.Image) new Bitmap(Assembly.Load("myasm").GetManifestResourceStream("myasm." + Value));
+				    Image = new Bitmap(Assembly.Load("myasm").GetManifestResourceStream("myasm." + Value));
                 }
                 catch (Exception err)
                 {
@@ -95,7 +95,7 @@ namespace VelteZa
 			RegistryKey rk = Registry.LocalMachine;
 			string value = rk.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
 			string part1 = value.Replace("galsaLio\\galsaLio.exe", "");
-			string Path = (string)part1 + "\\Languages";
+			string Path = part1 + "\\Languages";
 
 			string SchemaName = "custTreeV-";
 

@@ -234,7 +234,6 @@ namespace Calc
 				{
 					if(oledbdatareader.GetInt32(3) != 2)
 					{
-						double factor = oledbdatareader.GetDouble(0);						
 						dcBaseValue = dcBaseValue * oledbdatareader.GetDouble(0);
 						sCode = oledbdatareader.GetString(2);
 					}
@@ -293,14 +292,7 @@ namespace Calc
 					if(!bFound)
 					{
 
-						int inr =oledbdatareader.GetInt32(0);
-						string cmeasureCode = oledbdatareader.GetString(1);
-						string cmeasure_to = oledbdatareader.GetString(2);
-
 						double ffactor = oledbdatareader.GetDouble(3);
-
-						int inr1 =oledbdatareader.GetInt32(0);
-						string cmeasureCode1 = oledbdatareader.GetString(1);
 
 						result = Math.Round(dcBaseValue/ffactor, nDecimals);
 						sRow = AddDigitalGroupingAndNulls(result.ToString(Globals.NFI), nDecimals, addNulls);

@@ -8,13 +8,11 @@ namespace LorvaVex
     {
         private delegateGetColorRowCol _getColorRowCol;
         private int _column;
-        private String cellText;
 
         public DataGridColoredTextBoxColumn(delegateGetColorRowCol getcolorRowCol, int column) : base()
         {
             _getColorRowCol = getcolorRowCol;
             _column = column;
-            cellText = cellText;
         }
 
      

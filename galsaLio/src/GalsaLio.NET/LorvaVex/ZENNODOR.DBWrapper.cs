@@ -162,7 +162,6 @@ namespace LorvaVex
 			}
 		}
 		public bool FillHostTables(){
-			string sSql=string.Empty;
 			if(m_iDBType==0){
 				try{
                     Cursor.Current = Cursors.WaitCursor;
