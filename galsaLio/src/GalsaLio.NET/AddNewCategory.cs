@@ -615,9 +615,9 @@ namespace VelteZa
                     cbCategory.SelectedIndex = selectedInd;
                 }
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex5.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -643,9 +643,9 @@ namespace VelteZa
                     oledbconn.Open();
                 return int.Parse(command.ExecuteScalar().ToString());
             }
-            catch (Exception ex15)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex15.Message);
+                MessageBox.Show(ex.Message);
                 return 0;
             }
             finally
@@ -696,9 +696,9 @@ namespace VelteZa
                     tbEqualize();
                     tbDisableForBaseVal();
                 }
-                catch (Exception ex6)
+                catch (Exception ex)
                 {
-                    MessageBox.Show(ex6.Message);
+                    MessageBox.Show(ex.Message);
                 }
                 finally
                 {
@@ -954,9 +954,9 @@ namespace VelteZa
                 this.tbAbbreviation.BackColor = Focused;
                 return false;
             }
-            catch (Exception ex10)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex10.Message);
+                MessageBox.Show(ex.Message);
                 return true;
             }
             finally
@@ -991,9 +991,9 @@ namespace VelteZa
 				}
 				return false;
             }
-            catch (Exception ex10)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex10.Message);
+                MessageBox.Show(ex.Message);
                 return true;
             }
             finally
@@ -1050,9 +1050,9 @@ namespace VelteZa
                             da.UpdateCommand.Parameters.Add(new OleDbParameter("@name", this.tbExistingParam.Text));
                             da.UpdateCommand.ExecuteNonQuery();
                         }
-                        catch (Exception ex3)
+                        catch (Exception ex)
                         {
-                            MessageBox.Show(ex3.Message);
+                            MessageBox.Show(ex.Message);
                         }
                         finally
                         {
@@ -1158,9 +1158,9 @@ namespace VelteZa
                     prevCode = "";
                 }
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex5.Message, "tbEqualize");
+                MessageBox.Show(ex.Message, "tbEqualize");
             }
         }
 
@@ -1180,9 +1180,9 @@ namespace VelteZa
                     return true;
                 return false;
             }
-            catch (Exception ex12)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex12.Message);
+                MessageBox.Show(ex.Message);
                 return true;
             }
             finally
@@ -1231,9 +1231,9 @@ namespace VelteZa
                 tbEnable();
                 newCatToBeInserted = false;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex2.Message);
+                MessageBox.Show(ex.Message);
             }
             finally
             {

@@ -524,7 +524,7 @@ namespace LorvaVex
 				}
 				r.Close ();
 			}
-			catch (Exception ex0)
+			catch (Exception ex)
 			{
 				MessageBox.Show(mBox2,"isXMLFileCorrupt");
 				r.Close ();
