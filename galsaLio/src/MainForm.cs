@@ -406,6 +406,7 @@ namespace galsaLio
 			mySet.Tables.Clear();
 			mySet.Tables.Add(myLoad.LoadTableCategories(dump));
 			mySet.Tables["Categories"].DefaultView.Sort = "Name";
+			this.comboBox1.DisplayMember = "Name";
 			this.comboBox1.DataSource = mySet.Tables["Categories"].DefaultView;
 
 			arrCustomDetailFactor.Clear();
@@ -427,7 +428,6 @@ namespace galsaLio
 				}
 			}
 
-			this.comboBox1.DisplayMember = "Name";
 			this.comboBox1.SelectedIndex = 0; // Mono leaves no item selected when the rows are read anew
 
 			arrTableDetails.Clear();

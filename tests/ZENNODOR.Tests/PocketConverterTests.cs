@@ -26,6 +26,7 @@ namespace ZENNODOR.Tests
 			MainForm.IsComboBoxChecked = true;
 			MainForm.checkBox = MainForm.CheckBoxChecked = MainForm.checkCustomCategory = false;
 			MainForm.selectedItem = "";
+			MainForm.comboSelectedItem = null;
 			form.Show();
 		}
 
@@ -268,8 +269,14 @@ namespace ZENNODOR.Tests
 		[Fact]
 		public void MeasuresViewChoosesTheUnitsACategoryShows()
 		{
-			Choose("Length");
+			// a fresh start, no category picked: the view opens on Acceleration, which the main form shows
 			CategoryView view = Open<CategoryView>("menuCategoryView");
+			Assert.Equal("Acceleration", Ui.Field<ComboBox>(view, "comboBox1").Text);
+			Assert.Equal(5, Ui.Field<ListBox>(view, "listBox1").Items.Count);
+			Ui.Click(Ui.Field<Button>(view, "btnCancel"));
+
+			Choose("Length");
+			view = Open<CategoryView>("menuCategoryView");
 			// the view opens on the main form's category
 			Assert.Equal(8, Ui.Field<ListBox>(view, "listBox1").Items.Count);
 			foreach (string code in new[] { "km", "mi" })
