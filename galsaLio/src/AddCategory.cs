@@ -386,7 +386,7 @@ namespace galsaLio
 				if(checkNumber)
 				{
 					customCategory.Factor = double.Parse(txtFactor.Text);
-					arrCustomCategory.Insert(CategoryCode, customCategory);
+					arrCustomCategory.Add(customCategory);
 				}
 				else
 				{

@@ -108,6 +108,8 @@ namespace galsaLio
 						catch(Exception ex)
 						{
 							MessageBox.Show(ex.Message);
+							br.Close();
+							newFile.Close();
 						}
 					}
 					else

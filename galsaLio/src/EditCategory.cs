@@ -261,7 +261,7 @@ namespace galsaLio
 			return result;
 		}
 
-		private void EditTreeView(ArrayList arrList) 
+		private bool EditTreeView(ArrayList arrList) 
 		{
 			int counter = 0;
            
@@ -310,6 +310,11 @@ namespace galsaLio
 					}
 					if (parseFactor == true) 
 						myItem.Factor = double.Parse(txtFactor.Text);
+					else
+					{
+						MessageBox.Show(evvoRix.Messages.msgFactor, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+						return false;
+					}
 					arrList.Insert(i, myItem);
 					arrList.RemoveAt(i+1);
 					treeView.SelectedNode.Nodes[0].Text = txtFactor.Text;
@@ -317,6 +322,7 @@ namespace galsaLio
 					break;
 				}
 			}
+			return true;
 		}
 
 		private bool ArrayCurrentContain(string constObject) 
@@ -371,8 +377,8 @@ namespace galsaLio
 				if (txtFactorGot_Focus && txtDetail.Text == treeView.SelectedNode.Text)
 				{
 					txtFactorGot_Focus = false;
-					EditTreeView(arrCurrentTreeContent);
-					IsSaved = true;
+					if (EditTreeView(arrCurrentTreeContent))
+						IsSaved = true;
 				}
 				else 
 				{
@@ -380,9 +386,9 @@ namespace galsaLio
 					{
 						if ((!ArrayCurrentContain(txtCategory.Text)&&(!ArrayContain(txtCategory.Text)))||currentCategory==txtCategory.Text) 
 						{
-							EditTreeView(arrCurrentTreeContent);
+							if (EditTreeView(arrCurrentTreeContent))
+								IsSaved = true;
 							this.inputPanel.Enabled = false;
-							IsSaved = true;
 						}
 						else 
 						{
@@ -471,7 +477,7 @@ namespace galsaLio
 					{						
 						if (!MeasureContent(txtDetail.Text, arrCurrentTreeContent))
 						{
-							item2.Name = txtCategory.Text;
+							item2.Name = currentCategory;
 							item2.Detail = txtDetail.Text;
 							bool parseFactor = true;
 							try 

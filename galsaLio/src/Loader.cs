@@ -122,8 +122,8 @@ namespace galsaLio
                     }
                     while (bin.BaseStream.Position != bin.BaseStream.Length);
                     bin.Close();
-                    fs.Close();
                 }
+                fs.Close();
             }
             return TableCurrentCategories;
 
@@ -163,6 +163,7 @@ namespace galsaLio
 
             TableDetailsRecord Details = new TableDetailsRecord();
             CountTableDetails = 0;
+            TableDetails.Rows.Clear();
             do
             {
                 DataRow RowDetails = TableDetails.NewRow();

@@ -910,6 +910,8 @@ namespace galsaLio
 		{ 
 			string result="", ostatok="";
 
+			if (n == 0)
+				return "0";
 			while (n>0) 
 			{ 
 				int s = n % Base; 

@@ -19,11 +19,11 @@ namespace ZENNODOR.Tests
 			return Topics.Items.Cast<DataRowView>().Select(row => (string)row["ctopic_name"]).ToArray();
 		}
 
-		/// <summary>Opens a Modify dialog on a topic and works in it, answering its message boxes with OK.</summary>
-		string[] Modify(string menu, int topic, Action<Form> work)
+		/// <summary>Opens a Modify dialog on a topic and works in it, answering its message boxes with OK (or the answer given).</summary>
+		string[] Modify(string menu, int topic, Action<Form> work, DialogResult answer = DialogResult.OK)
 		{
 			Topics.SelectedValue = topic;
-			using (MessageBoxes boxes = new MessageBoxes())
+			using (MessageBoxes boxes = new MessageBoxes(answer))
 			{
 				using (new Dialogs("AddNewCategory", dialog => { work(dialog); dialog.Close(); }))
 					Ui.Field<MenuItem>(Converter, menu).PerformClick();
@@ -100,7 +100,19 @@ namespace ZENNODOR.Tests
 		public void EditCategoryChangesAddsAndDeletesMeasuresButNotBuiltInOnes()
 		{
 			AddData();
+			// a delete cancelled: the new measure after it starts as usual
+			bool inserting = false;
 			string[] messages = Modify("miEditCategory", 10, dialog =>
+			{
+				SelectRow(dialog, "kB");
+				Toolbar(dialog, 2);
+				Toolbar(dialog, 0);
+				inserting = Ui.Field<Label>(dialog, "labInsert").Visible;
+			}, DialogResult.Cancel);
+			Assert.Equal(new[] { "Are you sure you want to delete 'Kilobyte - kB' measure?" }, messages);
+			Assert.True(inserting);
+
+			messages = Modify("miEditCategory", 10, dialog =>
 			{
 				NewMeasure(dialog, "Megabyte", "MB", "1048576");
 				SelectRow(dialog, "kB");
@@ -116,10 +128,14 @@ namespace ZENNODOR.Tests
 
 			messages = Modify("miEditCategory", 1, dialog =>
 			{
+				// Temperature can't be chosen: the box goes back to Length
+				ComboBox category = Ui.Field<ComboBox>(dialog, "cbCategory");
+				category.SelectedValue = 9;
+				Assert.Equal(1, category.SelectedValue);
 				SelectRow(dialog, "km");
 				Toolbar(dialog, 2);
 			});
-			Assert.Equal(new[] { "You can not delete built-in values." }, messages);
+			Assert.Equal(new[] { "You cannot edit Category 'Temperature'.", "You can not delete built-in values." }, messages);
 
 			using (MessageBoxes boxes = new MessageBoxes())
 			{

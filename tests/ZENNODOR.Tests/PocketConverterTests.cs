@@ -211,6 +211,11 @@ namespace ZENNODOR.Tests
 			Type("Bin", "1111");
 			Ui.Click(Keypad.tbCalc);
 			Assert.Equal(new[] { "Bin=1111", "Oct=17", "Dec=15", "Hex=F" }, Values());
+
+			Ui.Click(Keypad.tbClear);
+			Type("Dec", "0");
+			Ui.Click(Keypad.tbCalc);
+			Assert.Equal(new[] { "Bin=0", "Oct=0", "Dec=0", "Hex=0" }, Values());
 		}
 
 		[Fact]
@@ -319,8 +324,9 @@ namespace ZENNODOR.Tests
 			Ui.Click(Ui.Field<Button>(add, "button1"));
 			Ui.Click(Ui.Field<Button>(add, "btnOK"));
 
-			Assert.Equal(new[] { "Money:USD=0.9", "Money:EUR=1" }, CustomFile());
-			Assert.Equal(new[] { "USD", "EUR" }, Units.Select(unit => unit.Code));
+			// the units are saved and shown in the order they were added
+			Assert.Equal(new[] { "Money:EUR=1", "Money:USD=0.9" }, CustomFile());
+			Assert.Equal(new[] { "EUR", "USD" }, Units.Select(unit => unit.Code));
 		}
 
 		[Fact]
@@ -341,22 +347,29 @@ namespace ZENNODOR.Tests
 			Assert.Equal(new[] { "Pint=1.1", "Litre=0.57" }, ((DataView)grid.DataSource).Cast<DataRowView>().Select(row => row[0] + "=" + row[1]));
 			Ui.Click(Ui.Field<Button>(add, "btnOK"));
 
-			Assert.Equal(new[] { "Money:USD=0.9", "Money:EUR=1", "Beer:Litre=0.57", "Beer:Pint=1.1" }, CustomFile());
+			Assert.Equal(new[] { "Money:EUR=1", "Money:USD=0.9", "Beer:Pint=1.1", "Beer:Litre=0.57" }, CustomFile());
 		}
 
 		[Fact]
 		public void TheCustomCategoriesCheckBoxListsThemAndCalcConvertsInOne()
 		{
+			CheckBox custom = Ui.Field<CheckBox>(form, "checkBox1");
+			// an empty category file lists none and is let go, so the next save can write it
+			File.WriteAllBytes(Config.projectDirectory + "\\category.bin", new byte[0]);
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				custom.Checked = true;
+				Assert.Equal("There are no custom categories.", boxes.All);
+			}
 			AddCustom("Money", "EUR", "1", "USD", "0.9");
 			AddCustom("Beer", "Pint", "1", "Litre", "0.568");
-			CheckBox custom = Ui.Field<CheckBox>(form, "checkBox1");
 			custom.Checked = true;
 
 			Assert.Equal(new[] { "Beer", "Money" }, Combo.Items.Cast<DataRowView>().Select(row => (string)row["Name"]));
 			Choose("Money");
 			Type("EUR", "10");
 			Ui.Click(Keypad.tbCalc);
-			Assert.Equal(new[] { "USD=9.00", "EUR=10.00" }, Values());
+			Assert.Equal(new[] { "EUR=10.00", "USD=9.00" }, Values());
 		}
 
 		[Fact]
@@ -365,8 +378,19 @@ namespace ZENNODOR.Tests
 			AddCustom("Money", "EUR", "1", "USD", "0.9");
 			EditCategory edit = Open<EditCategory>("menuEdit");
 			TreeView tree = Ui.Field<TreeView>(edit, "treeView");
-			tree.SelectedNode = tree.Nodes[0].Nodes[0];
+			tree.SelectedNode = tree.Nodes[0].Nodes[1];
 			TextBox factor = Ui.Field<TextBox>(edit, "txtFactor");
+			// a coefficient that is no number is refused: the tree keeps the old one and nothing is marked saved
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Ui.Focus(factor);
+				factor.Text = "x";
+				Ui.Raise(factor, "OnLostFocus");
+				Ui.Click(Ui.Field<Button>(edit, "btnSave"));
+				Ui.Click(Ui.Field<Button>(edit, "btnOK"));
+				Assert.Equal(new[] { "The coefficient must be a number.", "Please save the changes first." }, boxes.Texts);
+			}
+			Assert.Equal("0.9", tree.SelectedNode.Nodes[0].Text);
 			Ui.Focus(factor);
 			factor.Text = "0.8";
 			Ui.Raise(factor, "OnLostFocus");
@@ -379,9 +403,15 @@ namespace ZENNODOR.Tests
 			}
 			Ui.Field<TextBox>(edit, "txtDetail").Text = "USD";
 			Ui.Click(Ui.Field<Button>(edit, "btnSave"));
+			// a unit added to the chosen category joins it, though the category's name box was changed and not saved
+			tree.SelectedNode = tree.Nodes[0];
+			Ui.Field<TextBox>(edit, "txtCategory").Text = "Cash";
+			Ui.Field<TextBox>(edit, "txtDetail").Text = "GBP";
+			factor.Text = "1.2";
+			Ui.Click(Ui.Field<Button>(edit, "btnAddDetail"));
 			Ui.Click(Ui.Field<Button>(edit, "btnOK"));
 
-			Assert.Equal(new[] { "Money:USD=0.8", "Money:EUR=1" }, CustomFile());
+			Assert.Equal(new[] { "Money:GBP=1.2", "Money:EUR=1", "Money:USD=0.8" }, CustomFile());
 		}
 
 		[Fact]
@@ -407,7 +437,7 @@ namespace ZENNODOR.Tests
 			Ui.Click(Ui.Field<Button>(delete, "btnDelCategory"));
 			Ui.Click(Ui.Field<Button>(delete, "btnOK"));
 
-			Assert.Equal(new[] { "Beer:Litre=0.568", "Beer:Pint=1" }, CustomFile());
+			Assert.Equal(new[] { "Beer:Pint=1", "Beer:Litre=0.568" }, CustomFile());
 		}
 
 		[Fact]

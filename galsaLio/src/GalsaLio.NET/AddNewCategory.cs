@@ -107,8 +107,9 @@ namespace VelteZa
             InitializeComponent();
             ChangeLanguage();
 
-            RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string exePath = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            RegistryKey retrieveKey1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+            string exePath = retrieveKey1.GetValue("Path", 1).ToString();
+            retrieveKey1.Close();
             String folderPath = exePath.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@","");
 
@@ -132,8 +133,9 @@ namespace VelteZa
         public AddNewCategory(bool delete, int whichTopic, int selectedInd)
         {
             InitializeComponent();
-            RegistryKey retrieveKey1 = Registry.LocalMachine;
-            string exePath = retrieveKey1.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            RegistryKey retrieveKey1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+            string exePath = retrieveKey1.GetValue("Path", 1).ToString();
+            retrieveKey1.Close();
             String folderPath = exePath.Replace("\\galsaLio.exe", "");
             string oledbString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;Data Source=" + @folderPath.Replace("@", "");
 
@@ -531,7 +533,7 @@ namespace VelteZa
                 if ((int)((DataRowView)cbCategory.Items[cbCategory.SelectedIndex])["itopic_id"] == 9)
                 {
                     MessageBox.Show(mBox3, mBoxMessage, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
-                    cbCategory.SelectedIndex = whichTopic;
+                    cbCategory.SelectedValue = whichTopic;
                 }
                 else
                 {
@@ -801,8 +803,9 @@ namespace VelteZa
                         }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -1311,8 +1314,9 @@ namespace VelteZa
 
         private void ChangeLanguage()
         {
-            RegistryKey retrieveKey = Registry.LocalMachine;
-            string appPath = retrieveKey.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            RegistryKey retrieveKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+            string appPath = retrieveKey.GetValue("Path", 1).ToString();
+            retrieveKey.Close();
             string basePath = appPath.Replace("iFDConvert\\galsaLio.exe", "");
             string langPath = basePath + "\\Languages";
             string codeOfForm = "M-2-";
@@ -1385,13 +1389,13 @@ namespace VelteZa
             }
             else
             {
-                insDelFlag = true;
                 if (dt.Rows.Count > 0 && pogled[dataGrid1.CurrentRowIndex]["isBaseVal"].ToString() != "1")
                 {
                     string strText = mBoxText8_1 + dataGrid1[dataGrid1.CurrentRowIndex, 0] + " - " + dataGrid1[dataGrid1.CurrentRowIndex, 1] + mBoxText8_2;
 
                     if (MessageBox.Show(strText, mBoxQuestion, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
                     {
+                        insDelFlag = true;
                         string sqlStr = "DELETE FROM measures_details WHERE inr = " + pogled[dataGrid1.CurrentRowIndex]["inr"].ToString() + " AND itopic =" + pogled[dataGrid1.CurrentRowIndex]["itopic"].ToString() + " AND cmeasure_name = ?";
 
                         try

@@ -916,6 +916,7 @@ namespace VelteZa
                 string LocationLanguagesPath = newPath + @"\Languages";
                 LanguageForm form = new LanguageForm(LocationLanguagesPath);
 				form.ShowDialog();
+				form.Dispose();
 				ChangeLanguage();
 			}
 			catch (Exception exc)

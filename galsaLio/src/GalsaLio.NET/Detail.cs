@@ -86,8 +86,9 @@ namespace VelteZa
         public Detail(string sInitCode)
         {
             Init();
-            Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine;
-            string convexe = rk.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+            Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+            string convexe = rk.GetValue("Path", 1).ToString();
+            rk.Close();
             string path = convexe.Replace("\\galsaLio.exe", "");
             SetImage(path + "\\ConvRes.dll", "ConvRes", "PicTB.gif");
             this.PicTB = new PictureBox();

@@ -32,8 +32,9 @@ namespace VelteZa
 			ChangeLanguage();
 			InitListView();
 
-			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
-			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			string str2 = regkey2.GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			regkey2.Close();
 			string str3 = (str2.Replace("\\galsaLio.exe", ""));
 			string Measures_Conn_Str = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;" +
 				"Jet OLEDB:Database Locking Mode=1;Data Source=" +
@@ -111,8 +112,9 @@ namespace VelteZa
 			colwidth.Add(78);
 			colwidth.Add(0);
 
-			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
-			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			string str2 = regkey2.GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			regkey2.Close();
 			string str3 = (str2.Replace("\\galsaLio.exe", ""));
 			string Measures_Conn_Str = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;" +
 				"Jet OLEDB:Database Locking Mode=1;Data Source=" +
@@ -146,8 +148,9 @@ namespace VelteZa
 
 		private void ChangeLanguage()
 		{
-			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
-			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString();
+			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			string str2 = regkey2.GetValue("Path", 1).ToString();
+			regkey2.Close();
 			// zennoDor_App exe Path
 			string str3 = (str2.Replace("iFDConvert\\galsaLio.exe", ""));
 			string path = (str3 + "\\Languages");

@@ -22,8 +22,9 @@ namespace VelteZa
 		{
 			InitializeComponent();
 
-			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
-			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			string str2 = regkey2.GetValue("Path", 1).ToString(); // zennoDor_App exe Path
+			regkey2.Close();
 
 			string str3 = (str2.Replace("\\galsaLio.exe", ""));
 			SetImage(str3 + "\\ConvRes.dll", "ConvRes", "PicTBNL.gif");
@@ -45,9 +46,10 @@ namespace VelteZa
 			txtBox = new System.Windows.Forms.TextBox();
 			btnDown = new BelsaDex.ImageButton();
 			btnUp = new BelsaDex.ImageButton();
-			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine;
-			string str2 = regkey2.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio").GetValue("Path",
+			Microsoft.Win32.RegistryKey regkey2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\IFDAPPS\\GalsaLio");
+			string str2 = regkey2.GetValue("Path",
 				1).ToString(); // zennoDor_App exe Path
+			regkey2.Close();
 			string str3 = (str2.Replace("\\galsaLio.exe", ""));
 			this.Controls.Add(txtBox);
 			this.Controls.Add(btnDown);

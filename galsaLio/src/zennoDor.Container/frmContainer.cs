@@ -302,7 +302,7 @@ namespace TelriLix
             }
             catch(System.Exception ex)
             {
-                MessageBox.Show("This program is not installed.");
+                MessageBox.Show(ex.Message);
             }
 
         }

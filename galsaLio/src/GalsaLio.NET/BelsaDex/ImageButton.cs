@@ -79,6 +79,7 @@ namespace BelsaDex
                 }
                 catch (Exception) //Image load exception
                 {
+                    MessageBox.Show("The application file " + m_AssemblyName + " is missing. Please reinstall the skin", "System Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 }
             }
         }

@@ -22,11 +22,12 @@ namespace LorvaVex
             int rowNum, Brush backBrush,
             Brush foreBrush, bool alignToRight)
         {
+            Brush colorBrush = null;
             try
             {
              
-                backBrush = new SolidBrush(_getColorRowCol(rowNum, _column));
-                foreBrush = new SolidBrush(Color.Black);
+                backBrush = colorBrush = new SolidBrush(_getColorRowCol(rowNum, _column));
+                foreBrush = Brushes.Black;
                 
             }
             catch (Exception ex)
@@ -35,6 +36,8 @@ namespace LorvaVex
             } 
             finally {
                 base.Paint(g, bounds, source, rowNum, backBrush,   foreBrush, alignToRight);
+                if (colorBrush != null)
+                    colorBrush.Dispose();
             }//finally
 
 

@@ -650,6 +650,7 @@ namespace LorvaVex
 			catch (Exception ex)
 			{
 				Cursor.Current = Cursors.Default;
+				MessageBox.Show(ex.Message,"butOverwrite_Click");
 			}
 		}
 		
