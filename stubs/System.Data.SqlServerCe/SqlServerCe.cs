@@ -89,6 +89,11 @@ namespace System.Data.SqlServerCe
 		{
 			Inner = inner;
 		}
+
+		public void Close()
+		{
+			Inner.Close();
+		}
 	}
 
 	public class SqlCeCommand

@@ -110,6 +110,11 @@ namespace ZENNODOR.Tests
 			boxes = Run("overwrite");
 			Assert.Equal("Please close all applications that might use the database file and run Sync process again.", boxes.All);
 			Assert.False(File.Exists(Db));
+
+			// a call without its job is reported too
+			using (boxes = new MessageBoxes())
+				typeof(PocketUpdater.Globals).Assembly.EntryPoint.Invoke(null, new object[] { new string[] { "measures" } });
+			Assert.Single(boxes.Texts);
 		}
 	}
 }

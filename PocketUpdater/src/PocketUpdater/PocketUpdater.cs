@@ -23,7 +23,7 @@ namespace PocketUpdater
 					if(!writeXML(args[0]))
 					{
 						MessageBox.Show("There has been a problem exporting database file to Host PC.");
-						File.Create(Globals.XMLFile);
+						File.Create(Globals.XMLFile).Close();
 					}
 				}
 			
@@ -31,8 +31,9 @@ namespace PocketUpdater
 					// this method will restore the database file from the exported XML file (containing data from host computer)
 					overwriteDB(args[0]);
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -169,6 +170,7 @@ namespace PocketUpdater
 			{
 				Conn.Open();
 				SqlCeDataReader myReader = cmd.ExecuteReader();
+				myReader.Close();
 
 				return true;
 			}
