@@ -47,6 +47,11 @@ namespace ZENNODOR.Tests
 				// past the end the last segment shows again
 				Drag(label, 50, 150);
 				Assert.Equal("123456789 km", scrollLabel.LabelText);
+				// after a reset a click starts again from the last segment
+				Drag(label, 150, 50);
+				scrollLabel.SetScrollDefaultPosition();
+				Drag(label, 100, 100);
+				Assert.Equal("123456789 km", scrollLabel.LabelText);
 			}
 		}
 	}

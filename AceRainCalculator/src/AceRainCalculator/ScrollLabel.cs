@@ -370,6 +370,7 @@ namespace CalvaVan {
             ScrollX=m_PictureBoxDefaultX;
             ScrollY=m_PictureBoxDefaultY;
             LabelText=LabelOriginalValue;
+            InitializeScroll();
         }
 
         private void ResetPictureBoxLocation() {//Apply position settings for picturebox after value change
